@@ -1,0 +1,13 @@
+namespace Priveno.Net.Fp
+{
+    /// <summary>
+    /// Unknown is 0, so an item whose outcome was never set reads as Unknown rather than Success.
+    /// </summary>
+    public enum ExportOutcomeStatus
+    {
+        Unknown = 0,
+        Success = 1,
+        Fail = 2,
+        Invalid = 3
+    }
+}

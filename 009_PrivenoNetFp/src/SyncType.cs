@@ -1,0 +1,14 @@
+namespace Priveno.Net.Fp
+{
+    /// <summary>
+    /// Values are implicit (0, 1, 2), so reordering members changes stored numbers.
+    /// </summary>
+    public enum SyncType
+    {
+        AutoAnyNetwork,
+
+        AutoPreferredNetwork,
+
+        Manual
+    }
+}

@@ -1,0 +1,14 @@
+namespace Priveno.Net.Fp.Exporter.QualaTo.TelbefenService {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="TelbefenService.IQuvoService")]
+    public interface IQuvoService {
+
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IQuvoService/UploadQuvoDocument", ReplyAction="http://tempuri.org/IQuvoService/UploadQuvoDocumentResponse")]
+        int UploadQuvoDocument(Job jobDTO);
+
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IQuvoService/UploadQuvoDocument", ReplyAction="http://tempuri.org/IQuvoService/UploadQuvoDocumentResponse")]
+        System.Threading.Tasks.Task<int> UploadQuvoDocumentAsync(Job jobDTO);
+    }
+}
