@@ -50,7 +50,7 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                     // stripped; "-1" means the fingerprint matched an existing person and is
                     // treated as a duplicate.
                     string errorString = reponseMessage[0].Replace("\"", "");
-                    WriteLog(errorString, EntryType.Information, "Exporter AFIS", form.FormId);
+                    WriteLog(errorString, EntryType.Event, "Exporter AFIS", form.FormId);
                     // The second element is the status; anything other than "OK" is passed through
                     // as the log text, so the response must always hold at least two elements or
                     // indexing throws into the catch below.
@@ -68,7 +68,7 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                             objResult.AfisId = (errorString);
                             objPentipService.UpdateNichePerson(objResult);
 
-                            exportItem.OutcomeStatus = ExportOutcomeStatus.OK;
+                            exportItem.OutcomeStatus = ExportOutcomeStatus.Success;
                             exportItem.LogText = "OK";
                             return exportItem;
 
@@ -76,27 +76,27 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                         }
                         else if (errorString == "-1")
                         {
-                            exportItem.OutcomeStatus = ExportOutcomeStatus.Error;
+                            exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
                             exportItem.LogText = "Duplicate person found";
                             return exportItem;
                         }
                         else
                         {
-                            exportItem.OutcomeStatus = ExportOutcomeStatus.Error;
+                            exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
                             exportItem.LogText = "Error";
                             return exportItem;
                         }
                     }
                     else
                     {
-                        exportItem.OutcomeStatus = ExportOutcomeStatus.Error;
+                        exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
                         exportItem.LogText = reponseMessage[1].ToString();
                         return exportItem;
                     }
                 }
                 catch (Exception er)
                 {
-                    exportItem.OutcomeStatus = ExportOutcomeStatus.Error;
+                    exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
                     exportItem.LogText = er.Message;
                     return exportItem;
                 }
@@ -104,7 +104,7 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
             }
             else
             {
-                exportItem.OutcomeStatus = ExportOutcomeStatus.OK;
+                exportItem.OutcomeStatus = ExportOutcomeStatus.Success;
                 exportItem.LogText = "OK";
                 return exportItem;
             }

@@ -73,39 +73,39 @@ namespace Priveno.Net.Fp.Exporter
          {
             try
             {
-               WriteLog("Starting Instance " + InstanceId + ".", EntryType.Info, "FpExport.DoExportAsync", 0, "");
-               WriteLog("Loading config.. ", EntryType.Info, "FpExport.DoExportAsync", 0, "");
+               WriteLog("Starting Instance " + InstanceId + ".", EntryType.Event, "FpExport.DoExportAsync", 0, "");
+               WriteLog("Loading config.. ", EntryType.Event, "FpExport.DoExportAsync", 0, "");
                Boolean isConfigLoaded = await EnsureConfigLoadedAsync(true);
                if (isConfigLoaded)
                {
-                  WriteLog("Config loaded.", EntryType.Info, "FpExport.DoExportAsync", 0, "");
-                  WriteLog("System name: " + _fpConfig.SystemName, EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("Config loaded.", EntryType.Event, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("System name: " + _fpConfig.SystemName, EntryType.Event, "FpExport.DoExportAsync", 0, "");
                   String tokenId = await _bigClientRepository.GetTokenId(_systemKey);
-                  WriteLog("Jwt Token Id: " + tokenId , EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("Jwt Token Id: " + tokenId , EntryType.Event, "FpExport.DoExportAsync", 0, "");
                   // This local is set to true and never changes, so weeding runs on every
                   // successful pass. The enable_weeding constant is not read by this loop.
                   Boolean blnEnableWeeding = true;
                   if (blnEnableWeeding)
                   {
-                     WriteLog("Weeding is enabled.", EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                     WriteLog("Weeding is enabled.", EntryType.Event, "FpExport.DoExportAsync", 0, "");
                   }
                   String strLocation = Assembly.GetExecutingAssembly().Location;
                   String strFolderPath = Path.GetDirectoryName(strLocation);
-                  WriteLog("Executing folder is " + strFolderPath, EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("Executing folder is " + strFolderPath, EntryType.Event, "FpExport.DoExportAsync", 0, "");
 
                   String templatesFolder = GetAppSetting("TemplateFolder");
-                  WriteLog("Templates folder is " + templatesFolder, EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("Templates folder is " + templatesFolder, EntryType.Event, "FpExport.DoExportAsync", 0, "");
 
                   // The synchroniser is created after config is loaded because the template folder
                   // comes from the server config's app settings. GetAppSetting returns an empty
                   // string when no setting matches.
                   _templateSynchroniser = new FpTemplateSynchroniser(_bigClientRepository, templatesFolder, this);
-                  WriteLog("Loaded templates synchroniser.", EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                  WriteLog("Loaded templates synchroniser.", EntryType.Event, "FpExport.DoExportAsync", 0, "");
 
                   Boolean isTemplatesLoaded = await EnsureTemplatesLoadedAsync();
                   if (isTemplatesLoaded)
                   {
-                     WriteLog("Loading connector assemblies..", EntryType.Info, "FpExport.DoExportAsync", 0, "");
+                     WriteLog("Loading connector assemblies..", EntryType.Event, "FpExport.DoExportAsync", 0, "");
                      // The connector list is rebuilt only on each outer-loop start. Assemblies
                      // added to the folder while the inner loop runs are not picked up until the
                      // loop is restarted.
@@ -115,13 +115,13 @@ namespace Priveno.Net.Fp.Exporter
                      {
                         for (var j = 0; j <= _exportConnectorAssemblies.Count - 1; j++)
                         {
-                           WriteLog("Found assembly " + _exportConnectorAssemblies[j].AssemblyName, EntryType.Info, "FpExport.StartExporting", 0, "");
+                           WriteLog("Found assembly " + _exportConnectorAssemblies[j].AssemblyName, EntryType.Event, "FpExport.StartExporting", 0, "");
                         }
 
                         // The config reload interval will determine how many short-loop cycles will elapse between config-reload attempts.
                         int reloadLoopCount = 30;
 
-                        WriteLog("Waiting for items to export.", EntryType.Info, "FpExporter.DoExportAsync", 0, "");
+                        WriteLog("Waiting for items to export.", EntryType.Event, "FpExporter.DoExportAsync", 0, "");
                         // the inner loop waits long enough to allow the export queue to drain before attempting to reload config or do any new exporting.
                         int i = 0;
                         // This loop only ends when StopExporting sets the flag. Exceptions thrown
@@ -156,7 +156,7 @@ namespace Priveno.Net.Fp.Exporter
                               okToProceed = await EnsureConfigLoadedAsync(true);
                               if (okToProceed)
                               {
-                                 WriteLog("Reloaded config.", EntryType.Info, this.GetType().Name + "FpExporter.DoExportAsync", 0, "");
+                                 WriteLog("Reloaded config.", EntryType.Event, this.GetType().Name + "FpExporter.DoExportAsync", 0, "");
                               }
                               else
                               {
@@ -204,7 +204,7 @@ namespace Priveno.Net.Fp.Exporter
                               // The dot is written only when the pass proceeded.
                               if (i % 5 == 0)
                               {
-                                 WriteLog(".", EntryType.Info, ".", 0, "");
+                                 WriteLog(".", EntryType.Event, ".", 0, "");
                               }
                            }
                            else
@@ -250,7 +250,7 @@ namespace Priveno.Net.Fp.Exporter
       {
          try
          {
-            WriteLog("Stopping Instance: " + InstanceId + "...", EntryType.Info, "FpExport.StopExporting", 0, "");
+            WriteLog("Stopping Instance: " + InstanceId + "...", EntryType.Event, "FpExport.StopExporting", 0, "");
             _stopExporting = true;
          }
          catch (Exception)
@@ -290,17 +290,17 @@ namespace Priveno.Net.Fp.Exporter
 
                            IFpExportForm frmExp = (IFpExportForm)fullForm;
 
-                           WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.Info, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                           WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.Event, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
 
                            IFpExportItem outcome = await ExportFormToADestination(exportItem, frmExp);
 
-                           if (outcome.OutcomeStatus == ExportOutcomeStatus.Completed)
+                           if (outcome.OutcomeStatus == ExportOutcomeStatus.Success)
                            {
-                              WriteLog("Export Successful", EntryType.Info, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                              WriteLog("Export Successful", EntryType.Event, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                            }
                            else
                            {
-                              WriteLog(outcome.LogText, EntryType.Info, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                              WriteLog(outcome.LogText, EntryType.Event, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                            }
                            // Outcomes are collected for the whole batch and reported in one call
                            // after the loop. An exception on any item skips that report for every
@@ -312,7 +312,7 @@ namespace Priveno.Net.Fp.Exporter
                         {
                            // A missing container is reported as Failed, while a config or
                            // connector mismatch further down is reported as Retry.
-                           outcomes.Add(new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Failed, exportItem.AttemptCount, exportItem.ProcessId, "Could not extract form from Container", exportItem.ExportStateData));
+                           outcomes.Add(new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Could not extract form from Container", exportItem.ExportStateData));
                            WriteLog("Could not extract form from container", EntryType.Error, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                         }
 
@@ -406,7 +406,7 @@ namespace Priveno.Net.Fp.Exporter
 
          // Every path that falls through to here returns Retry, keeping the attempt count and
          // state data from the queue item.
-         return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Retry, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
+         return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Errored, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
       }
 
       private IFpExportForm GetTargetExportForm(IFpExportForm frmExp, IFpExportItem exportItem)
@@ -487,7 +487,7 @@ namespace Priveno.Net.Fp.Exporter
             // logged here, and only the returned Retry outcome carries the "not found" text.
             if (!string.IsNullOrEmpty(loadType))
                WriteLog("Null object obtained attempting to create instance of (" + loadType + ") " + objAssignment.ConnectorName + ". Problem with assembly code or config-mismatch?", EntryType.Error, "FpExport.LoadConnectorAndPerformExport", frm.FormId, "");
-            return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Retry, exportItem.AttemptCount, exportItem.ProcessId, "Export connector " + objAssignment.ConnectorName + " not found.", exportItem.ExportStateData);
+            return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Errored, exportItem.AttemptCount, exportItem.ProcessId, "Export connector " + objAssignment.ConnectorName + " not found.", exportItem.ExportStateData);
          }
       }
 
@@ -749,7 +749,7 @@ namespace Priveno.Net.Fp.Exporter
       {
          String strLocation = Assembly.GetExecutingAssembly().Location;
          String strFolderPath = Path.GetDirectoryName(strLocation);
-         WriteLog("Executing folder: " + strFolderPath, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+         WriteLog("Executing folder: " + strFolderPath, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
 
          List<FpAssemblyDetails> exportConnectorAssemblies = FpAssemblyServices.FindAssemblies(strFolderPath, "Priveno.Net.Fp.IFpExportConnector", "*.dll");
 
@@ -757,7 +757,7 @@ namespace Priveno.Net.Fp.Exporter
          {
             for (var j = 0; j <= exportConnectorAssemblies.Count - 1; j++)
             {
-               WriteLog("Found export connector assembly " + j.ToString() + ", " + exportConnectorAssemblies[j].AssemblyName, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+               WriteLog("Found export connector assembly " + j.ToString() + ", " + exportConnectorAssemblies[j].AssemblyName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
             }
 
             // connectors are registered on a per-system basis. for each system key (instance)
@@ -784,7 +784,7 @@ namespace Priveno.Net.Fp.Exporter
                   {
                      for (var j = 0; j <= exportConnectorAssemblies.Count - 1; j++)
                      {
-                        WriteLog("Registering assembly " + exportConnectorAssemblies[j].AssemblyName, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+                        WriteLog("Registering assembly " + exportConnectorAssemblies[j].AssemblyName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
 
                         // Only the app-domain path is used here. RegisterConnectorAsync and the
                         // per-assembly RegisterConnectorsAsync overload are not called anywhere in
@@ -793,12 +793,12 @@ namespace Priveno.Net.Fp.Exporter
 
                         if (result == "OK")
                         {
-                           WriteLog(exportConnectorAssemblies[j].AssemblyName + " assembly registered", EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+                           WriteLog(exportConnectorAssemblies[j].AssemblyName + " assembly registered", EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
                         }
                         else
                         {
                            error = true;
-                           WriteLog(exportConnectorAssemblies[j].AssemblyName + " assembly failed to register: " + result, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+                           WriteLog(exportConnectorAssemblies[j].AssemblyName + " assembly failed to register: " + result, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
                            // Registration stops at the first failing assembly. Orphan records are
                            // then left in place, so connectors not yet re-registered stay marked
                            // old rather than being deleted.
@@ -818,12 +818,12 @@ namespace Priveno.Net.Fp.Exporter
             }
             else
             {
-               WriteLog("No system keys found. Please check application settings.", EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+               WriteLog("No system keys found. Please check application settings.", EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
             }
          }
          else
          {
-            WriteLog("No export connector assemblies found. Please make sure they are installed and try again.", EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+            WriteLog("No export connector assemblies found. Please make sure they are installed and try again.", EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
          }
 
       }
@@ -869,7 +869,7 @@ namespace Priveno.Net.Fp.Exporter
                      return "Failed to register connector " + objConnector.ConnectorName + ": " + result;
                   }
 
-                  WriteLog("Registered connector " + objConnector.ConnectorName, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+                  WriteLog("Registered connector " + objConnector.ConnectorName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
                }
 
                return "OK";
@@ -898,7 +898,7 @@ namespace Priveno.Net.Fp.Exporter
                   return "Failed to register connector " + connectors.ConnectorName + ": " + result;
                }
 
-               WriteLog("Registered connector " + connectors.ConnectorName, EntryType.Info, "FpExport.RegisterConnectorsAsync", 0, "");
+               WriteLog("Registered connector " + connectors.ConnectorName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0, "");
 
                return "OK";
             }

@@ -79,7 +79,7 @@ namespace Priveno.Net.Fp.Exporter
         {
             try
             {
-                WriteLog("Stopping Instance: " + InstanceId + "...", EntryType.ProcessJournal, "FpExport.StopExporting", 0M, "");
+                WriteLog("Stopping Instance: " + InstanceId + "...", EntryType.Event, "FpExport.StopExporting", 0M, "");
                 _stopExporting = true;
             }
             catch (System.Exception)
@@ -98,29 +98,29 @@ namespace Priveno.Net.Fp.Exporter
             {
                 try
                 {
-                    WriteLog("Starting Instance " + InstanceId + ".", EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
-                    WriteLog("Loading config.. ", EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
+                    WriteLog("Starting Instance " + InstanceId + ".", EntryType.Event, "FpExport.DoExportAsync", 0M, "");
+                    WriteLog("Loading config.. ", EntryType.Event, "FpExport.DoExportAsync", 0M, "");
                     bool isConfigLoaded = await EnsureConfigLoadedAsync(true);
                     if (isConfigLoaded)
                     {
-                        WriteLog("Config loaded.", EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
-                        WriteLog("System name: " + _fpConfig.SystemName, EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
+                        WriteLog("Config loaded.", EntryType.Event, "FpExport.DoExportAsync", 0M, "");
+                        WriteLog("System name: " + _fpConfig.SystemName, EntryType.Event, "FpExport.DoExportAsync", 0M, "");
                         string tokenId = await _bigClientRepository.GetTokenId(systemKey);
-                        WriteLog("Jwt Token Id: " + tokenId, EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
+                        WriteLog("Jwt Token Id: " + tokenId, EntryType.Event, "FpExport.DoExportAsync", 0M, "");
                         bool weed = true;
-                        WriteLog("Weeding is enabled.", EntryType.ProcessJournal, "FpExport.DoExportAsync", 0M, "");
+                        WriteLog("Weeding is enabled.", EntryType.Event, "FpExport.DoExportAsync", 0M, "");
                         GetConnectorConnections(false);
                         if (_connConnections != null && _connConnections.Count > 0)
                         {
                             foreach (var c in _connConnections)
                             {
-                                WriteLog("Found " + c.ConnectorName + " connection details", EntryType.ProcessJournal, "FpExport.StartExporting", 0m, "");
+                                WriteLog("Found " + c.ConnectorName + " connection details", EntryType.Event, "FpExport.StartExporting", 0m, "");
                             }
                             // The main loop forces a full config and connection reload once every
                             // 30 passes. With the 20 second minimum pass, that is roughly every 10
                             // minutes.
                             int reloadLoopCount = 30;
-                            WriteLog("Waiting for items to export.", EntryType.ProcessJournal, "FpExporter.DoExportAsync", 0M, "");
+                            WriteLog("Waiting for items to export.", EntryType.Event, "FpExporter.DoExportAsync", 0M, "");
                             int i = 0;
                             // StopExporting is observed only between passes. A batch already in
                             // progress runs to completion, including its reporting and weeding,
@@ -141,9 +141,9 @@ namespace Priveno.Net.Fp.Exporter
                                     okToProceed = await EnsureConfigLoadedAsync(true);
                                     GetConnectorConnections(true);
                                     if (okToProceed)
-                                        WriteLog("Reloaded config.", EntryType.ProcessJournal, GetType().Name + "FpExporter.DoExportAsync", 0M, "");
+                                        WriteLog("Reloaded config.", EntryType.Event, GetType().Name + "FpExporter.DoExportAsync", 0M, "");
                                     else
-                                        WriteLog("Failed to reload config.", EntryType.ProcessError, "FpExporter.DoExportAsync", 0M, "");
+                                        WriteLog("Failed to reload config.", EntryType.Error, "FpExporter.DoExportAsync", 0M, "");
                                 }
                                 else
                                 {
@@ -171,12 +171,12 @@ namespace Priveno.Net.Fp.Exporter
                                     }
                                     if (i % 5 == 0) // 20 sec * 5 ~ every 1.7 mins
                                     {
-                                        WriteLog(".", EntryType.ProcessJournal, ".", 0M, "");
+                                        WriteLog(".", EntryType.Event, ".", 0M, "");
                                     }
                                 }
                                 else
                                 {
-                                    WriteLog("Unable to load config.", EntryType.ProcessError, "FpExporter.DoExportAsync", 0M, "");
+                                    WriteLog("Unable to load config.", EntryType.Error, "FpExporter.DoExportAsync", 0M, "");
                                     // When config cannot be loaded, the loop backs off for the
                                     // longer interval instead of retrying every 20 seconds.
                                     await SleepSecsAsync(long_loop_delay_secs);
@@ -187,17 +187,17 @@ namespace Priveno.Net.Fp.Exporter
                         }
                         else
                         {
-                            WriteLog("No connectors were found.", EntryType.ProcessError, "FpExport.DoExportAsync", 0M, "");
+                            WriteLog("No connectors were found.", EntryType.Error, "FpExport.DoExportAsync", 0M, "");
                         }
                     }
                     else
                     {
-                        WriteLog("Unable to load config.", EntryType.ProcessError, "FpExport.DoExportAsync", 0M, "");
+                        WriteLog("Unable to load config.", EntryType.Error, "FpExport.DoExportAsync", 0M, "");
                     }
                 }
                 catch (Exception ex)
                 {
-                    WriteLog(ex.Message, EntryType.ProcessException, "FpExporter.DoExportAsync" + systemKey, 0M, "");
+                    WriteLog(ex.Message, EntryType.Exception, "FpExporter.DoExportAsync" + systemKey, 0M, "");
                 }
                 // The outer loop exists to restart the whole start-up sequence after an exception
                 // or a failed start-up. It exits only once StopExporting has set the flag;
@@ -250,22 +250,22 @@ namespace Priveno.Net.Fp.Exporter
                                     // is cast to its export interface.
                                     fullForm.PostDeserialize(new FpDateTimeProvider(), new FpCryptoCompClient256());
                                     IFpExportForm frmExp = (IFpExportForm)fullForm;
-                                    WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.ProcessJournal, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                                    WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.Event, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                     var outcome = await ExportFormToADestination(exportItem, frmExp);
-                                    if ((ExportOutcomeStatus)outcome.OutcomeStatus == ExportOutcomeStatus.Succeeded)
+                                    if ((ExportOutcomeStatus)outcome.OutcomeStatus == ExportOutcomeStatus.Success)
                                     {
-                                        WriteLog("Export Successful", EntryType.ProcessJournal, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                                        WriteLog("Export Successful", EntryType.Event, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                     }
                                     else
                                     {
-                                        WriteLog(outcome.LogText, EntryType.ProcessJournal, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                                        WriteLog(outcome.LogText, EntryType.Event, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                     }
                                     outcomes.Add(outcome);
                                 }
                                 else
                                 {
-                                    outcomes.Add(new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Abandoned, exportItem.AttemptCount, exportItem.ProcessId, "Could not extract form from Container", exportItem.ExportStateData));
-                                    WriteLog("Could not extract form from container", EntryType.ProcessError, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
+                                    outcomes.Add(new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Could not extract form from Container", exportItem.ExportStateData));
+                                    WriteLog("Could not extract form from container", EntryType.Error, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                 }
                             }
                             // All outcomes go back in one call after the whole batch. If an
@@ -277,19 +277,19 @@ namespace Priveno.Net.Fp.Exporter
                     }
                     else
                     {
-                        WriteLog("Could not get export queue data", EntryType.ProcessError, GetType()?.ToString() + ".ExportBatch" + systemKey, 0M, "");
+                        WriteLog("Could not get export queue data", EntryType.Error, GetType()?.ToString() + ".ExportBatch" + systemKey, 0M, "");
                         return false;
                     }
                 }
                 else
                 {
-                    WriteLog("DB connection failed.", EntryType.ProcessError, "FpExport.ExportBatch", 0M, "");
+                    WriteLog("DB connection failed.", EntryType.Error, "FpExport.ExportBatch", 0M, "");
                 }
                 return false;
             }
             catch (Exception ex)
             {
-                WriteLog(ex.Message, EntryType.ProcessException, "FpExport.ExportBatch: syskey " + systemKey, 0M, "");
+                WriteLog(ex.Message, EntryType.Exception, "FpExport.ExportBatch: syskey " + systemKey, 0M, "");
                 return false;
             }
         }
@@ -323,26 +323,26 @@ namespace Priveno.Net.Fp.Exporter
                             }
                         }
                         strMessage = "Unable to match the queued export assignment to the export assignments in config.";
-                        WriteLog(strMessage, EntryType.ProcessError, "FpExport.ExportFormToADestination", frmExp.FormId, "");
+                        WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestination", frmExp.FormId, "");
                     }
                     else
                     {
                         strMessage = "Unable to load any configured export assignments even though an assignment was defined in the export queue.";
-                        WriteLog(strMessage, EntryType.ProcessError, "FpExport.ExportFormToADestination", frmExp.FormId, "");
+                        WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestination", frmExp.FormId, "");
                     }
                 }
                 else
                 {
                     strMessage = "Unable to retrieve export connector assignments.";
-                    WriteLog(strMessage, EntryType.ProcessError, "FpExport.ExportFormToADestination", frmExp.FormId, "");
+                    WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestination", frmExp.FormId, "");
                 }
             }
             else
             {
                 strMessage = "Could not load configuration data.";
-                WriteLog(strMessage, EntryType.ProcessError, "FpExport.ExportFormToADestionation", frmExp.FormId, "");
+                WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestionation", frmExp.FormId, "");
             }
-            return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Failed, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
+            return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
         }
         /// <summary>
         /// A FormId of 0 on the item means the top-level form. Any other id that differs from the
@@ -393,8 +393,8 @@ namespace Priveno.Net.Fp.Exporter
             }
             else
             {
-                WriteLog("Unable to create " + objAssignment.ConnectorName + " proxy as no connector connection of the same name was found.", EntryType.ProcessError, "FpExport.LoadConnectorAndPerformExport", frm.FormId, "");
-                return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Failed, exportItem.AttemptCount, exportItem.ProcessId, "Export connector " + objAssignment.ConnectorName + " not found.", exportItem.ExportStateData);
+                WriteLog("Unable to create " + objAssignment.ConnectorName + " proxy as no connector connection of the same name was found.", EntryType.Error, "FpExport.LoadConnectorAndPerformExport", frm.FormId, "");
+                return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Export connector " + objAssignment.ConnectorName + " not found.", exportItem.ExportStateData);
             }
         }
 
@@ -415,7 +415,7 @@ namespace Priveno.Net.Fp.Exporter
         {
             foreach (var c in _connConnections)
             {
-                WriteLog("Found export connector " + c.ConnectorName, EntryType.ProcessJournal, "FpExport.RegisterConnectorsAsync", 0m, "");
+                WriteLog("Found export connector " + c.ConnectorName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0m, "");
             }
             // Registration happens only when a system key is set. All existing connector records
             // are marked old first, and orphan records are deleted only if every connector
@@ -428,17 +428,17 @@ namespace Priveno.Net.Fp.Exporter
                 {
                     foreach (var c in _connConnections)
                     {
-                        WriteLog("Registering connector " + c.ConnectorName, EntryType.ProcessJournal, "FpExport.RegisterConnectorsAsync", 0m, "");
+                        WriteLog("Registering connector " + c.ConnectorName, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0m, "");
 
                         string sResult = await RegisterConnectorAsync(c, systemKey);
                         if (sResult == "OK")
                         {
-                            WriteLog(c.ConnectorName + " connector registered", EntryType.ProcessJournal, "FpExport.RegisterConnectorsAsync", 0m, "");
+                            WriteLog(c.ConnectorName + " connector registered", EntryType.Event, "FpExport.RegisterConnectorsAsync", 0m, "");
                         }
                         else
                         {
                             error = true;
-                            WriteLog(c.ConnectorName + " connector failed to register: " + sResult, EntryType.ProcessJournal, "FpExport.RegisterConnectorsAsync", 0m, "");
+                            WriteLog(c.ConnectorName + " connector failed to register: " + sResult, EntryType.Event, "FpExport.RegisterConnectorsAsync", 0m, "");
                             break;
                         }
 
@@ -451,7 +451,7 @@ namespace Priveno.Net.Fp.Exporter
                 }
                 else
                 {
-                    WriteLog("No system keys found. Please check application settings.", EntryType.ProcessJournal, "FpExport.RegisterConnectorsAsync", 0m, "");
+                    WriteLog("No system keys found. Please check application settings.", EntryType.Event, "FpExport.RegisterConnectorsAsync", 0m, "");
                 }
             }
 
@@ -503,7 +503,7 @@ namespace Priveno.Net.Fp.Exporter
             }
             catch (Exception ex)
             {
-                WriteLog(ex.Message, EntryType.ProcessException, "FpExport.WeedBatchAsync: syskey " + systemKey, 0M, "");
+                WriteLog(ex.Message, EntryType.Exception, "FpExport.WeedBatchAsync: syskey " + systemKey, 0M, "");
                 return ex.Message;
             }
         }

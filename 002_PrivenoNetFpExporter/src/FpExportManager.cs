@@ -363,13 +363,13 @@ namespace Priveno.Net.Fp.Exporter
                         entryType = EntryType.Error;
                         break;
                     case System.Diagnostics.EventLogEntryType.FailureAudit:
-                        entryType = EntryType.FailureAudit;
+                        entryType = EntryType.Audit;
                         break;
                     case System.Diagnostics.EventLogEntryType.SuccessAudit:
-                        entryType = EntryType.SuccessAudit;
+                        entryType = EntryType.Audit;
                         break;
                     case System.Diagnostics.EventLogEntryType.Information:
-                        entryType = EntryType.Information;
+                        entryType = EntryType.Event;
                         break;
                     case System.Diagnostics.EventLogEntryType.Warning:
                         entryType = EntryType.Warning;

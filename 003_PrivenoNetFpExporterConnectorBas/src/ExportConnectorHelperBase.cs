@@ -174,7 +174,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             string strMessage = "OK";          
             try
             {  
-                WriteLogIntermediate("connector executing", EntryType.ET_INFORMATIONAL, "ExportItem", false);
+                WriteLogIntermediate("connector executing", EntryType.Event, "ExportItem", false);
 
                 // Must run first, because every later step reads the fields it fills.
                 LoadSettings();
@@ -213,8 +213,8 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
 
                         // The derived connector runs only when the issued-only rule lets the form
                         // through. A form held back by that rule is still reported as a success.
-                        ExportOutcomeStatus exportOutcome = ExportOutcomeStatus.EOS_FAIL;
-                        if (!_emailIssuedFormsOnly || (_emailIssuedFormsOnly && frm.FormState == FormState.FS_ISSUED))
+                        ExportOutcomeStatus exportOutcome = ExportOutcomeStatus.Fail;
+                        if (!_emailIssuedFormsOnly || (_emailIssuedFormsOnly && frm.FormState == FormState.Issued))
                         {
                             if (_sendEmails)
                             {
@@ -236,7 +236,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                                         fileNamesToSendByEmail = EmailAttachmentInfo.CreateCollection(lstRequested);
                                         break;
                                 }                                
-                                WriteLogIntermediate($"Allow document writes to complete before carrying on.. {frm.FormId}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
+                                WriteLogIntermediate($"Allow document writes to complete before carrying on.. {frm.FormId}", EntryType.Event, "ExportItem", false, frm.FormId);
                                 System.Threading.Thread.Sleep(5000);
                             }
 
@@ -246,19 +246,19 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
 
                             if (strMessage == "OK")
                             {
-                                WriteLogIntermediate($"Successfully completed export for {frm.FormId}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
-                                exportOutcome = ExportOutcomeStatus.EOS_SUCCESS;
+                                WriteLogIntermediate($"Successfully completed export for {frm.FormId}", EntryType.Event, "ExportItem", false, frm.FormId);
+                                exportOutcome = ExportOutcomeStatus.Success;
                             }
                             else
                             {
-                                WriteLogIntermediate($"Export failed for {frm.FormId}: {strMessage}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
-                                exportOutcome = ExportOutcomeStatus.EOS_FAIL;
+                                WriteLogIntermediate($"Export failed for {frm.FormId}: {strMessage}", EntryType.Event, "ExportItem", false, frm.FormId);
+                                exportOutcome = ExportOutcomeStatus.Fail;
                             }
                         }
                         else
                         {
-                            WriteLogIntermediate($"Successfully completed export (not completed-not sent) {frm.FormId}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
-                            exportOutcome = ExportOutcomeStatus.EOS_SUCCESS;
+                            WriteLogIntermediate($"Successfully completed export (not completed-not sent) {frm.FormId}", EntryType.Event, "ExportItem", false, frm.FormId);
+                            exportOutcome = ExportOutcomeStatus.Success;
                         }
 
                         FpExportItem fpRow = new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, exportOutcome, exportItem.AttemptCount, exportItem.ProcessId, strMessage, "export-state-data");
@@ -271,33 +271,33 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                     // run this method last in case the override is raising mapping exceptions
                     ExportItemDerived(exportItem, exportAssignment, frm, _emailIssuedFormsOnly, fileNamesToSendByEmail, _baseAssignmentSettings, _baseAssignmentMappings, ref strMessage);
 
-                    ExportOutcomeStatus exportOutcome = ExportOutcomeStatus.EOS_FAIL;
+                    ExportOutcomeStatus exportOutcome = ExportOutcomeStatus.Fail;
                     if (strMessage == "OK")
                     {
-                        WriteLogIntermediate($"Successfully completed export for {frm.FormId}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
-                        exportOutcome = ExportOutcomeStatus.EOS_SUCCESS;
+                        WriteLogIntermediate($"Successfully completed export for {frm.FormId}", EntryType.Event, "ExportItem", false, frm.FormId);
+                        exportOutcome = ExportOutcomeStatus.Success;
                     }
                     else
                     {
-                        WriteLogIntermediate($"Export failed for {frm.FormId}: {strMessage}", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
-                        exportOutcome = ExportOutcomeStatus.EOS_FAIL;
+                        WriteLogIntermediate($"Export failed for {frm.FormId}: {strMessage}", EntryType.Event, "ExportItem", false, frm.FormId);
+                        exportOutcome = ExportOutcomeStatus.Fail;
                     }
 
                     FpExportItem fpRow = new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, exportOutcome, exportItem.AttemptCount, exportItem.ProcessId, strMessage, "export-state-data");
                     return fpRow;
                 }
                 // Reached only when CreateDocuments is on and no template name is configured.
-                WriteLogIntermediate("failed to export: could not find template file.", EntryType.ET_INFORMATIONAL, "ExportItem", false, frm.FormId);
+                WriteLogIntermediate("failed to export: could not find template file.", EntryType.Event, "ExportItem", false, frm.FormId);
 
-                FpExportItem fpFailedRow = new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.EOS_FAIL, exportItem.AttemptCount, exportItem.ProcessId, "Template File Missing", "export-state-data");
+                FpExportItem fpFailedRow = new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Template File Missing", "export-state-data");
                 return fpFailedRow;
                 
             }
             catch (Exception ex)
             {
-                WriteLogIntermediate($"exception with form {frm.FormId}: {ex.Message}", EntryType.ET_EXCEPTION, "ExportForm", false, frm.FormId);
+                WriteLogIntermediate($"exception with form {frm.FormId}: {ex.Message}", EntryType.Exception, "ExportForm", false, frm.FormId);
                 return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, 
-                    exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.EOS_FAIL, 
+                    exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, 
                     exportItem.AttemptCount, exportItem.ProcessId, "Form not passed to export connector", "export-state-data");
             }
         }
@@ -342,7 +342,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "CreateDocuments",
                 SettingDescription = "State whether documents will be created (true = no emails too)",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -350,7 +350,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SendEmails",
                 SettingDescription = "State whether emails will be sent ",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
             
@@ -359,7 +359,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "VerboseMode",
                 SettingDescription = "Increase the amount of logging for analysis purposes",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "false"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -367,7 +367,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "DocumentTemplates",
                 SettingDescription = "Filenames of one or more document templates, separated by commas",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
 
@@ -376,7 +376,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "EmailIssuedFormsOnly",
                 SettingDescription = "If true, only completed forms are emailed.",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -384,7 +384,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "ExportAbandonedSubForms",
                 SettingDescription = "If true, will export abandoned/deleted sub form entries.",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "false"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -392,7 +392,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "AllowNullMailCredentials",
                 SettingDescription = "If true, and email username+password are empty, null credentials are sent",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "false"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -400,7 +400,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SaveDoc",
                 SettingDescription = "If true, docs are saved in .doc format.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "false"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -408,7 +408,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SaveDocx",
                 SettingDescription = "If true, docs are saved in .docx format.",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -416,7 +416,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SavePdf",
                 SettingDescription = "If true, docs are saved in .pdf format.",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -424,7 +424,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SaveTiff",
                 SettingDescription = "If true, docs are saved in .tiff format.",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "false"
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -432,7 +432,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SetDocsReadOnly",
                 SettingDescription = "If true, Word docs are protected read only",
                 IsMandatory = true,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "true"
             });
         
@@ -441,7 +441,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SendToUser",
                 SettingDescription = "If True, email is sent to user who created the form.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -449,7 +449,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "BodyPreText",
                 SettingDescription = "Fixed text to appear at start of email body.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -457,7 +457,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "BodyPostText",
                 SettingDescription = "Fixed text to appear at end of email body.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -465,7 +465,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "DynamicAddress",
                 SettingDescription = "Data Dictionary name of field containing email address",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -473,7 +473,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FixedAddress",
                 SettingDescription = "Fixed email addresses separated by commas",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -481,7 +481,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FixedCC",
                 SettingDescription = "Fixed CC email addresses separated by commas",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -489,7 +489,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FixedBCC",
                 SettingDescription = "Fixed BCC email addresses separated by commas",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -497,7 +497,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SubjectPreText",
                 SettingDescription = "Text to appear at start of subject line",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -505,7 +505,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SubjectDefName1",
                 SettingDescription = "Data dictionary name of first field containing subject line text",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -513,7 +513,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SubjectDefName2",
                 SettingDescription = "Data dictionary name of second field containing subject line text",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -521,7 +521,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SubjectPostText",
                 SettingDescription = "Text to appear after DefName 1 and DefName 2 on subject line",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -529,7 +529,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "IncludeFormRef",
                 SettingDescription = "If true, FormRef is placed at the end of the subject line",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -537,7 +537,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FileNamePrefix1",
                 SettingDescription = "AltFieldName of first optional filename prefix",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -545,7 +545,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FileNamePrefix2",
                 SettingDescription = "AltFieldName of second optional filename prefix",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -553,7 +553,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FileNameSuffix1",
                 SettingDescription = "AltFieldName of first optional filename suffix",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -561,7 +561,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FileNameSuffix2",
                 SettingDescription = "AltFieldName of second optional filename suffix",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -569,7 +569,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "FileNameSuffixAdded",
                 SettingDescription = "This will be added onto the end of the filename to prevent clashes",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -577,7 +577,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "SubFormTemplateSuffix",
                 SettingDescription = "Allows a suffix to be applied to a  subform filename in case a different language is being used.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             lstOut.Add(new FpExportSettingTemplate
@@ -585,7 +585,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 SettingName = "AltFTxtForYesNo",
                 SettingDescription = "CSV style string in Yes,No order. YesNo FTXT substituted in the document for a different language.",
                 IsMandatory = false,
-                SettingType = ExportSettingType.ST_STANDARD,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             GetRequiredSettingsDerived(ref lstOut);
@@ -962,7 +962,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             }
             else
             {
-                if (frm.FormState == FormState.FS_ISSUED)
+                if (frm.FormState == FormState.Issued)
                     blnOut = true;
             }
             return blnOut;
@@ -1157,7 +1157,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             }
             catch (Exception ex)
             {
-                WriteLog(ex.Message, EntryType.ET_EXCEPTION, GetType().Name + ".EditAndSaveDocument", frm.FormId);
+                WriteLog(ex.Message, EntryType.Exception, GetType().Name + ".EditAndSaveDocument", frm.FormId);
                 return ex.Message;
             }
         }
@@ -1288,7 +1288,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                         }
                         catch (Exception ex)
                         {
-                            WriteLog(ex.Message, EntryType.ET_EXCEPTION, GetType().Name + ".ExportForm.AddressAdding(" + strType + ")", frm.FormId);
+                            WriteLog(ex.Message, EntryType.Exception, GetType().Name + ".ExportForm.AddressAdding(" + strType + ")", frm.FormId);
                         }
 
                         // The send is started without awaiting it, and the state file is written
@@ -1319,7 +1319,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             try
             {
                 
-                string strTemporal = frm.GetFormProperty(FormProperty.PRIVENO_USER_EMAIL);
+                string strTemporal = frm.GetFormProperty(FormProperty.UserEmail);
                 if (!String.IsNullOrEmpty(strTemporal) && !dctOut.ContainsKey(strTemporal))
                     dctOut.Add(strTemporal, "TO");
 
@@ -1360,7 +1360,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             if (e != null)
             {
                 string strMessage = e.GetDetails();
-                EntryType entryType = e.IsException ? EntryType.ET_EXCEPTION : EntryType.ET_INFORMATIONAL;
+                EntryType entryType = e.IsException ? EntryType.Exception : EntryType.Event;
                 base.WriteLog(strMessage, entryType, "EmailerClass");
             }
         }
@@ -1390,13 +1390,13 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                 string strFormID = "";
                 // The form ref is used when present. Otherwise the numeric id is written in
                 // invariant culture.
-                if (frm.GetFormProperty(FormProperty.PRIVENO_FORMREF) == "")
+                if (frm.GetFormProperty(FormProperty.FormRef) == "")
                 {
                   strFormID = frm.FormId.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                  strFormID = frm.GetFormProperty(FormProperty.PRIVENO_FORMREF);
+                  strFormID = frm.GetFormProperty(FormProperty.FormRef);
                 }
                 string strFileNameSuffix1 = GetPropertyByPropertyName(frm, _fileNameSuffix1, 40);
                 if (strFileNameSuffix1 == "")
@@ -1506,7 +1506,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             }
             else
             {
-                base.WriteLog($"Folder [{strFolder}] was empty string or couldn't be found", EntryType.ET_ERROR, "ExportConnectorHelperBase.GetAllFilenamesProduced");
+                base.WriteLog($"Folder [{strFolder}] was empty string or couldn't be found", EntryType.Error, "ExportConnectorHelperBase.GetAllFilenamesProduced");
             }
             return lstOut;
         }

@@ -171,7 +171,7 @@ namespace Priveno.Net.Fp.Exporter
 
         private void ManageMessage(string strmessage)
         {
-            WriteLogEventArgs myLogEventArgs = new WriteLogEventArgs(strmessage, EntryType.Code, "ReplaceEvaluator.ManageMessage", 0);
+            WriteLogEventArgs myLogEventArgs = new WriteLogEventArgs(strmessage, EntryType.Debug, "ReplaceEvaluator.ManageMessage", 0);
             EventHandler<WriteLogEventArgs> RaiseMessageHandler = RaiseWriteLogEvent;
             if (RaiseMessageHandler != null) RaiseMessageHandler(this, myLogEventArgs);
         }

@@ -94,7 +94,7 @@ namespace Priveno.Net.Fp.Exporter
 
 		private void ManageMessage(string strmessage)
 		{
-			WriteLogEventArgs A = new WriteLogEventArgs(strmessage, EntryType.ExceptionThrown, "ReplaceEvaluator.ManageMessage", 0);
+			WriteLogEventArgs A = new WriteLogEventArgs(strmessage, EntryType.Exception, "ReplaceEvaluator.ManageMessage", 0);
 
 			// EVENT  RERAISED TO TRANSIT UP
 			EventHandler<WriteLogEventArgs> handler = RaiseWriteLogEvent;

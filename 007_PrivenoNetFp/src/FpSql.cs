@@ -97,7 +97,7 @@ namespace Priveno.Net.Fp
 				cmm.Connection = cnn;
 				cmm.CommandType = CommandType.StoredProcedure;
 
-				if (cnn.State == ConnectionState.Closed)
+				if (cnn.State == System.Data.ConnectionState.Closed)
 				{
 					cnn.Open();
 				}
@@ -159,7 +159,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.StoredProcedure;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -341,7 +341,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.StoredProcedure;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -510,7 +510,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.StoredProcedure;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -663,7 +663,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.StoredProcedure;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -812,7 +812,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.Text;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -868,7 +868,7 @@ namespace Priveno.Net.Fp
 	                cmm.Connection = cnn;
 	                cmm.CommandType = CommandType.Text;
 
-	                if (cnn.State == ConnectionState.Closed)
+	                if (cnn.State == System.Data.ConnectionState.Closed)
 	                {
 	                    cnn.Open();
 	                }
@@ -1008,7 +1008,7 @@ namespace Priveno.Net.Fp
             // returning a message. The connection is not closed afterwards, and if it is a new one
             // from the connection string it is left open.
             var con = Connection();
-            if (con.State == ConnectionState.Closed)
+            if (con.State == System.Data.ConnectionState.Closed)
                 con.Open();
 
             // SqlBulkCopy matches columns by ordinal unless ColumnMappings are added, so the
@@ -1040,7 +1040,7 @@ namespace Priveno.Net.Fp
             // Same as the async form: open failures throw and the connection stays open after the
             // copy.
             var con = Connection();
-            if (con.State == ConnectionState.Closed)
+            if (con.State == System.Data.ConnectionState.Closed)
                 con.Open();
 
             using (var bulkCopy = new SqlBulkCopy(con))

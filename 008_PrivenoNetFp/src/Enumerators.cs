@@ -86,7 +86,9 @@ namespace Priveno.Net.Fp
   {
     Overwrite = 0,
 
-    Append = 1
+    Append = 1,
+
+    Allowed = 2
   }
 
   public enum CloneResponse
@@ -239,7 +241,9 @@ namespace Priveno.Net.Fp
     Unexported = 0,
     Exporting = 1,
     Exported = 2,
-    Failed = 3
+    Failed = 3,
+    AwaitingRetry = 4,
+    Processed = 5
   }
 
 

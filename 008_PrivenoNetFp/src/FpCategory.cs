@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Priveno.Net.Fp.Constants;
 using Newtonsoft.Json;
 
 namespace Priveno.Net.Fp

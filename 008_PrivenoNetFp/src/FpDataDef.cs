@@ -440,7 +440,7 @@ namespace Priveno.Net.Fp
                 {
                     // Only menu-list settings carry presets that are restored here.
                     IEnumerable<IFpSetting> menuSettings = _datatypeSpecificSettings
-                        .Where(s => s.SettingType == SettingType.MenuListSetting);
+                        .Where(s => s.SettingType == SettingType.List);
 
                     foreach (IFpSetting setting in menuSettings)
                     {

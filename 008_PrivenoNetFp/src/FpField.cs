@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.Serialization;
-using Priveno.Net.Fp.Std.Sdk;
 using System.ComponentModel;
 using System.Globalization;
 

@@ -74,7 +74,7 @@ namespace Priveno.Net.Fp
                     // Relative day limits apply only while the form is open normally, and count
                     // from the form's creation date, not the current clock. With a creation date
                     // of 10 March and MaxDaysAgo of 7, the earliest accepted date is 3 March.
-                    if (ParentForm.FormState == FormState.OpenNormal)
+                    if (ParentForm.FormState == FormState.NotCompleted)
                     {
                         DateTime today = ParentForm.CreateDateTimeLocal.DateTime.Date;
                         if ((MaxDaysAgo != null) && (FpLib.IsNumeric(MaxDaysAgo.SettingValue)))

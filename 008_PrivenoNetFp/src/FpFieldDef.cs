@@ -168,7 +168,7 @@ namespace Priveno.Net.Fp
         private int _uiControlPromptWidth = 100;
         private PromptAlign _uiControlPromptAlign = PromptAlign.MiddleLeft;
         private PromptPosition _uiControlPromptPosition = PromptPosition.Top;
-        private VisibleMode _visibility = VisibleMode.Visibile;
+        private VisibleMode _visibility = VisibleMode.Visible;
         private CloneMode _cloneMode = CloneMode.Allowed;
         private List<IFpExportConnectorAssignment> _connectorAssignmentExports = null;
 

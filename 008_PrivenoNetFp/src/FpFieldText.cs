@@ -153,7 +153,7 @@ namespace Priveno.Net.Fp
 				if (!IsLocked)
 				{
 
-					if (SkippedFrom == FormState.None)
+					if (SkippedFrom == 0)
 					{
 						string def = FieldDef.DataDef.DefaultTextValue;
 						// A default wrapped in braces names a form property, for example

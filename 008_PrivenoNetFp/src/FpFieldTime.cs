@@ -123,7 +123,7 @@ namespace Priveno.Net.Fp
 			//Handling things for this class
 			if (!IsLocked)
 			{
-				if (SkippedFrom == FormState.None)
+				if (SkippedFrom == 0)
 				{
 					string def = FieldDef.DataDef.DefaultTextValue;
 					// Any of the three date, date-time or time directives stores the full current

@@ -1,4 +1,3 @@
-using Priveno.Net.Fp.Sdk;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -37,6 +36,7 @@ namespace Priveno.Net.Fp
         private IFpField _currentField;
         private bool _isDirty;
         private int _validationFieldCount;
+        private int _printItemIndex;
         //////
         //////
         ///// PROPERTIES, INDEXERS EVENTS
@@ -1104,7 +1104,7 @@ namespace Priveno.Net.Fp
         {
             if (!IsLocked)
             {
-                if (searchResponse.ResponseType == SearchResponseType.SHORTLISTRESPONSE)
+                if (searchResponse.ResponseType == SearchResponseType.ShortlistSet)
                 {
 
                     Dictionary<string, FpShortlist> shortlistResponse = (Dictionary<string, FpShortlist>)searchResponse.ResponseContent;
@@ -1121,7 +1121,7 @@ namespace Priveno.Net.Fp
                         }
                     }
                 }
-                if (searchResponse.ResponseType == SearchResponseType.RETRIEVERESPONSE)
+                if (searchResponse.ResponseType == SearchResponseType.RetrieveResult)
                 {
                     foreach (KeyValuePair<string, IFpRetrievedField> item in ((FpRetrieveResult)searchResponse.ResponseContent).RetrievedFields)
                     {
@@ -1286,11 +1286,11 @@ namespace Priveno.Net.Fp
             // here but from locking in ToSearchRequest.
             return new DtoRetrieveRequest()
             {
-                SearchFormDefId = FpLib.StringToDecimal(GetFormProperty(FormProperty.SearchFormDefIdUsed), 0),
+                SearchFormDefId = FpLib.StringToDecimal(GetFormProperty(FormProperty.SearchFormDefId), 0),
                 UserName = GetFormProperty(FormProperty.User),
                 SubmittedDateTimeUtc = _dateTimeProvider.GetUtcNow().DateTime,
-                StateData = GetFormProperty(FormProperty.StateDataUsed),
-                SearchId = GetFormProperty(FormProperty.SearchIdUsed),
+                StateData = GetFormProperty(FormProperty.SearchStateData),
+                SearchId = GetFormProperty(FormProperty.SearchId),
                 RetrieveIds = Fields.ToDictionary(f => f.FieldDef.AltFieldName, f => f.CodeValue),
                 DeviceLatitude = FpLib.StringToDouble(GetFormProperty(FormProperty.CreateLatitude), 0),
                 DeviceLongitude = FpLib.StringToDouble(GetFormProperty(FormProperty.CreateLongitude), 0),
@@ -1298,6 +1298,30 @@ namespace Priveno.Net.Fp
             };
         }
 
+
+        public string PreviewText()
+        {
+            // The title, then each field's prompt and formatted text.
+            StringBuilder result = new StringBuilder();
+            result.AppendLine(Title);
+            foreach (IFpField field in this.Fields)
+            {
+                result.AppendLine(field.FieldDef.Prompt + ": " + field.TextValueFormatted);
+            }
+            return result.ToString();
+        }
+
+        public void PrintItemReset()
+        {
+            _printItemIndex = 0;
+        }
+
+        public IFpPrintItem PrintItemNext()
+        {
+            // The visible print rules in PrintOrderId order; null once all have been given.
+            List<IFpPrintItem> printItems = FormDef.PrintDefs.Where(p => !p.IsInvisible).OrderBy(p => p.PrintOrderId).OfType<IFpPrintItem>().ToList();
+            return _printItemIndex < printItems.Count ? printItems[_printItemIndex++] : null;
+        }
 
         public string ToJson(bool compress)
         {
@@ -2080,15 +2104,15 @@ namespace Priveno.Net.Fp
             // properties.
             switch (formProperty)
             {
-                case FormProperty.Nothing:
+                case FormProperty.None:
                     return string.Empty;
-                case FormProperty.AcceptDate:
+                case FormProperty.AcceptDateLocal:
                     var tmpAcceptDate = new FpDateTime(GetProp(FormProperty.AcceptDateTimeLocal));
                     return new FpDateTime(tmpAcceptDate.Date).DateTimeString;
                 case FormProperty.AcceptDateUtc:
                     var tmpAcceptDateUtc = new FpDateTime(GetProp(FormProperty.AcceptDateTimeUtc));
                     return new FpDateTime(tmpAcceptDateUtc.Date).DateTimeString;
-                case FormProperty.AcceptTime:
+                case FormProperty.AcceptTimeLocal:
                     var tmpAcceptTime = new FpDateTime(GetProp(FormProperty.AcceptDateTimeLocal));
                     return new FpDateTime(tmpAcceptTime.Time).DateTimeString;
                 case FormProperty.AcceptTimeUtc:
@@ -2098,13 +2122,13 @@ namespace Priveno.Net.Fp
                     return _formDef.AccessLevel.ToString(CultureInfo.InvariantCulture);
                 case FormProperty.AltFormName:
                     return _formDef.AltFormName;
-                case FormProperty.CreateDate:
+                case FormProperty.CreateDateLocal:
                     var tmpCreateDate = new FpDateTime(GetProp(FormProperty.CreateDateTimeLocal));
                     return new FpDateTime(tmpCreateDate.Date).DateTimeString;
                 case FormProperty.CreateDateUtc:
                     var tmpCreateDateUtc = new FpDateTime(GetProp(FormProperty.CreateDateTimeUtc));
                     return new FpDateTime(tmpCreateDateUtc.Date).DateTimeString;
-                case FormProperty.CreateTime:
+                case FormProperty.CreateTimeLocal:
                     var tmpCreateTime = new FpDateTime(GetProp(FormProperty.CreateDateTimeLocal));
                     return new FpDateTime(tmpCreateTime.Time).DateTimeString;
                 case FormProperty.CreateTimeUtc:
@@ -2118,13 +2142,13 @@ namespace Priveno.Net.Fp
                     return _formDef.FormInits;
                 case FormProperty.FormName:
                     return _formDef.FormName;
-                case FormProperty.LockDate:
+                case FormProperty.LockDateLocal:
                     var tmpLockDate = new FpDateTime(GetProp(FormProperty.LockDateTimeLocal));
                     return new FpDateTime(tmpLockDate.Date).DateTimeString;
                 case FormProperty.LockDateUtc:
                     var tmpLockDateUtc = new FpDateTime(GetProp(FormProperty.LockDateTimeUtc));
                     return new FpDateTime(tmpLockDateUtc.Date).DateTimeString;
-                case FormProperty.LockTime:
+                case FormProperty.LockTimeLocal:
                     var tmpLockTime = new FpDateTime(GetProp(FormProperty.LockDateTimeLocal));
                     return new FpDateTime(tmpLockTime.Time).DateTimeString;
                 case FormProperty.LockTimeUtc:
@@ -2409,7 +2433,7 @@ namespace Priveno.Net.Fp
                                 }
                                 // Created as Accepted, which leaves it unlocked so AutoPopulate
                                 // below can fill it.
-                                var destSubForm = new FpForm(newSubformId, parentFormId, _dateTimeProvider, _cryptoCompProvider, subForm.FormDef, FormState.Accepted, GetProp(FormProperty.DeviceId), GetProp(FormProperty.User), GetProp(FormProperty.UserId), GetProp(FormProperty.UserEmail), null);
+                                var destSubForm = new FpForm(newSubformId, parentFormId, _dateTimeProvider, _cryptoCompProvider, subForm.FormDef, FormState.Accepted, GetProp(FormProperty.Device), GetProp(FormProperty.User), GetProp(FormProperty.UserId), GetProp(FormProperty.UserEmail), null);
                                 destSubForm.AutoPopulate(subForm);
                                 destSubForm.MakeTitle();
                                 destField.SubForms.Add(destSubForm);

@@ -82,7 +82,7 @@ namespace Priveno.Net.Fp
             IFpFormDef formDef = MakeFormDef(FpIdClient.GetDecimalId(), "TestForm", "TFRM", "New Test Form", "", userRoles, "TEST", 30, FormType.Test, "Test", "");///name, inits,title,searchname
             List<IFpFieldDef> fieldDefs = CreateTestFieldDefs(formDef.FormDefId, fieldCount, fieldTextLength);
             formDef.FieldDefs = fieldDefs;
-            IFpForm form = new FpForm(FpIdClient.GetDecimalId(), 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow());
+            IFpForm form = new FpForm(FpIdClient.GetDecimalId(), 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow());
             // Test data is filled before MakeTitle and Calc, so the title and calculated values
             // reflect it.
             form.FillWithTestData();//auto populate
@@ -253,7 +253,7 @@ namespace Priveno.Net.Fp
             formDef.TitleFieldDefId3 = titleFieldDefIds[2];
             formDef.TitleFieldDefId4 = titleFieldDefIds[3];
             formDef.FieldDefs = fieldDefs;
-            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, "Result set", latitudeWgs84, longitudeWgs84, accuracyMetres, migUtcDateTime);
+            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, "Result set", latitudeWgs84, longitudeWgs84, accuracyMetres, migUtcDateTime);
             // SourceApp is stored as "" when the result set does not supply one.
             form.SetProp("SourceApp", sourceApp);
             form.AutoPopulate(resultSet, 0);
@@ -336,7 +336,7 @@ namespace Priveno.Net.Fp
 
             // The form is placed at the target coordinates and address. The creator's own location
             // is recorded only by the state change.
-            IFpForm form = new FpForm(FpIdClient.GetDecimalId(), 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow(), targetLatitudeWgs84, targetLongitudeWgs84, targetAddress);
+            IFpForm form = new FpForm(FpIdClient.GetDecimalId(), 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow(), targetLatitudeWgs84, targetLongitudeWgs84, targetAddress);
             // Fields are filled from the list items before the title and calculations, since both
             // read field values.
             form.AutoPopulate(list);
@@ -381,7 +381,7 @@ namespace Priveno.Net.Fp
             formDef.TitleFieldDefId4 = 0;
             formDef.FieldDefs = fieldDefs;
 
-            IFpForm form = new FpForm(formId, 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow(), task.LatitudeWgs84, task.LongitudeWgs84, task.Address);
+            IFpForm form = new FpForm(formId, 0, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, dateTimeProvider.GetUtcNow(), task.LatitudeWgs84, task.LongitudeWgs84, task.Address);
             form.AutoPopulate(task.Fields);
             for (var i = 0; i < form.Fields.Count; i++)
             {
@@ -420,7 +420,7 @@ namespace Priveno.Net.Fp
             IFpFormDef formDef = MakeFormDef(FpIdClient.GetDecimalId(), "Shortlist", "SLST", "Shortlist", searchResponse.ConnectorAssignment, roleNames, "TEST", 1, FormType.SearchAssistant, "test", "");
             List<IFpFieldDef> fieldDefs = CreateShortlistFieldDefs(searchResponse, formDef.FormDefId);
             formDef.FieldDefs = fieldDefs;
-            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, "", latitudeWgs84, longitudeWgs84, accuracyMetres, sigUtcDateTime);
+            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, "", latitudeWgs84, longitudeWgs84, accuracyMetres, sigUtcDateTime);
             form.AutoPopulate(searchResponse, 0, 0);//auto populate
             String searchStateData = "";
             // When there is no state data, an empty string is stored, so the property is always
@@ -451,7 +451,7 @@ namespace Priveno.Net.Fp
             List<IFpFieldDef> fieldDefs = CreateRetrieveFieldDefs(searchResponse, formDef);
             formDef.FieldDefs = fieldDefs;
 
-            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, null, FormState.NewOrOpen, deviceId, loginName, userDetails, userEmail, "", latitudeWgs84, longitudeWgs84, accuracyMetres, sigUtcDateTime);
+            FpForm form = new FpForm(FpIdClient.GetDecimalId(), null, dateTimeProvider, cryptoCompClientProvider, formDef, null, FormState.NotCompleted, deviceId, loginName, userDetails, userEmail, "", latitudeWgs84, longitudeWgs84, accuracyMetres, sigUtcDateTime);
             String searchStateData = "";
             if (searchResponse.StateData != null)
             {
@@ -522,19 +522,19 @@ namespace Priveno.Net.Fp
                     // spelt exactly like that name.
                     string dataType = "Text";
                     position = "check if date";
-                    if (retrievedFieldPair.Value.DataType == SearchDataType.DATE.ToString())
+                    if (retrievedFieldPair.Value.DataType == SearchDataType.Date.ToString())
                         dataType = "Date";
                     position = "check if time";
-                    if (retrievedFieldPair.Value.DataType == SearchDataType.TIME.ToString())
+                    if (retrievedFieldPair.Value.DataType == SearchDataType.Time.ToString())
                         dataType = "Time";
                     position = "check if boolean";
-                    if (retrievedFieldPair.Value.DataType == SearchDataType.YESNO.ToString())
+                    if (retrievedFieldPair.Value.DataType == SearchDataType.Boolean.ToString())
                         dataType = "YesNo";
                     position = "check if image embedded";
-                    if (retrievedFieldPair.Value.DataType == SearchDataType.IMAGEEMBEDDED.ToString()) 
+                    if (retrievedFieldPair.Value.DataType == SearchDataType.ImageEmbedded.ToString()) 
                         dataType = "ImageEmbedded";
                     position = "check if flag";
-                    if (retrievedFieldPair.Value.DataType == SearchDataType.FLAG.ToString())
+                    if (retrievedFieldPair.Value.DataType == SearchDataType.Flag.ToString())
                     {
                         // A flag field carries one preset, built from this field's own value,
                         // short text, colour and code.
@@ -760,7 +760,7 @@ namespace Priveno.Net.Fp
             }
             List<IFpPrintDef> printDefs = new List<IFpPrintDef>();
             List<IFpExportConnectorAssignment> exportConnectorAssignments = new List<IFpExportConnectorAssignment>();
-            return new FpFormDef(formDefId, 0, formName, altName, searchName, formInits, "", "", searchFormStaticText, 1, 2, 3, 1000, 0, 0, SyncType.Sync, FormType.SearchResult, PlatformsSupported.AndroidPrivenoNetCrossDevice, null, printDefs, roleAllocations, sectionDefs, exportConnectorAssignments);
+            return new FpFormDef(formDefId, 0, formName, altName, searchName, formInits, "", "", searchFormStaticText, 1, 2, 3, 1000, 0, 0, SyncType.Sync, FormType.SearchResult, PlatformsSupported.All, null, printDefs, roleAllocations, sectionDefs, exportConnectorAssignments);
         }
 
         private List<IFpFieldDef> CreateFieldDefs(IFpResultSet resultSet, decimal formDefId)
@@ -940,7 +940,7 @@ namespace Priveno.Net.Fp
 
             List<IFpPrintDef> printDefs = new List<IFpPrintDef>();
             List<IFpExportConnectorAssignment> exportConnectorAssignments = new List<IFpExportConnectorAssignment>();
-            return new FpFormDef(formDefId, 0, formName, altName, searchName, formInits, protectiveMarking, "", searchFormStaticText, 1, 2, 3, 1000, 0, retentionPeriodDays, SyncType.Sync, formType, PlatformsSupported.AndroidPrivenoNetCrossDevice, null, printDefs, roleAllocations, sectionDefs, exportConnectorAssignments) { IconBase64 = formIconPng, FormDescription = description };
+            return new FpFormDef(formDefId, 0, formName, altName, searchName, formInits, protectiveMarking, "", searchFormStaticText, 1, 2, 3, 1000, 0, retentionPeriodDays, SyncType.Sync, formType, PlatformsSupported.All, null, printDefs, roleAllocations, sectionDefs, exportConnectorAssignments) { IconBase64 = formIconPng, FormDescription = description };
         }
 
         private IFpDataDef CreateDataDef(string defName, string altDefName, string prompt, IFpFieldTypeDef fieldTypeDef)
@@ -1005,26 +1005,25 @@ namespace Priveno.Net.Fp
                 case FormState.FormInvalid:
                     form.ChangeState(FormState.FormInvalid, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     break;
-                case FormState.Dirty:
-                    form.ChangeState(FormState.Dirty, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
+                case FormState.NotCompleted:
+                    form.ChangeState(FormState.NotCompleted, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     break;
-                case FormState.Complete:
-                    // Complete is reached by going through Dirty first, so the form's state
-                    // history shows Dirty then Complete, both with the same time, place and
-                    // reason. Changing this order changes the recorded transitions.
-                    form.ChangeState(FormState.Dirty, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
-                    form.ChangeState(FormState.Complete, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
+                case FormState.Completed:
+                    // Completed is reached from NotCompleted, the state a new form is built
+                    // with, so the first change records nothing and the second sets Completed.
+                    form.ChangeState(FormState.NotCompleted, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
+                    form.ChangeState(FormState.Completed, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     break;
                 case FormState.Validated:
-                    // Validated is reached the same way as Complete, through Dirty first.
-                    form.ChangeState(FormState.Dirty, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
+                    // Validated is reached the same way as Completed, from NotCompleted.
+                    form.ChangeState(FormState.NotCompleted, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     form.ChangeState(FormState.Validated, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     break;
                 case FormState.Archived:
                     form.ChangeState(FormState.Archived, reason, latitudeWgs84, longitudeWgs84, accuracyMetres, fpDateTime);
                     break;
-                // NewOrOpen and any other state not listed leave the form in the NewOrOpen state
-                // it was built with, and no state change is recorded.
+                // Any other state not listed leaves the form in the NotCompleted state it was
+                // built with, and no state change is recorded.
                 default:
                     break;
             }

@@ -41,7 +41,7 @@ namespace Priveno.Net.Fp {
 		/// </summary>
 		private PlatformsSupported _supportedPlatforms = (PlatformsSupported)(0x4 | 0x2 | 0x1);
 		private SyncType _syncType;
-		private FormType _formType = FormType.Form;
+		private FormType _formType = FormType.Normal;
 		private int _accessLevel;
 		/// <summary>
 		/// 960 sits inside the 10 to 5000 range that the CanvasWidthPx setter enforces. The field

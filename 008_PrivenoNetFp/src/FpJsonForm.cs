@@ -52,8 +52,8 @@ namespace Priveno.Net.Fp
             // compare correctly as text.
             Id = form.FormId.ToString("0000000000000000000000000000");
             Frmdid = form.FormDef.FormDefId.ToString("0000000000000000000000000000");
-            Ref = form.GetFormProperty(FormProperty.FormDate);
-            Clonid = form.GetFormProperty(FormProperty.CloneId);
+            Ref = form.GetFormProperty(FormProperty.FormRef);
+            Clonid = form.GetFormProperty(FormProperty.ClonedFromId);
             Sharid = form.GetFormProperty(FormProperty.ShareId);
             Title = form.Title;
             Name = form.FormDef.FormName;
@@ -66,30 +66,30 @@ namespace Priveno.Net.Fp
             Retn = form.FormDef.RetentionPeriodDays;
             State = form.GetFormProperty(FormProperty.FormState);
             // This reads the same property as Dtuc below.
-            Cdtu = DateTimeStringToDouble(form.GetFormProperty(FormProperty.FormCreatedMaxDateTimeUtc));
+            Cdtu = DateTimeStringToDouble(form.GetFormProperty(FormProperty.CreateDateTimeUtc));
             Desc = form.FormDescription;
             // A missing or unparsable value exports as 0 instead of throwing.
-            Value = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormValue), 0);
-            Vunit = form.GetFormProperty(FormProperty.FormValueUnit);
-            User = form.GetFormProperty(FormProperty.UserName);
+            Value = FpLib.StringToDouble(form.GetFormProperty(FormProperty.Value), 0);
+            Vunit = form.GetFormProperty(FormProperty.ValueUnit);
+            User = form.GetFormProperty(FormProperty.User);
             Userid = form.GetFormProperty(FormProperty.UserId);
             Userem = form.GetFormProperty(FormProperty.UserEmail);
-            Udev = form.GetFormProperty(FormProperty.UserDevice);
+            Udev = form.GetFormProperty(FormProperty.Device);
             // The epoch tells readers of the export which base date the day-count fields like Cdtu
             // and Dtua are measured from.
             Epoch = new FpDateTime(FpLib.DateEpoch()).DateTimeString;
-            Dtua = DateTimeStringToDouble(form.GetFormProperty(FormProperty.FormCreatedMinDateTimeUtc));
-            Dtuc = DateTimeStringToDouble(form.GetFormProperty(FormProperty.FormCreatedMaxDateTimeUtc));
-            Dtul = DateTimeStringToDouble(form.GetFormProperty(FormProperty.FormLockedDateTimeUtc));
-            Lata = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormCreatedMinLat), 0.0);
-            Latc = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormCreatedMaxLat), 0.0);
-            Latl = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormLockedLat), 0.0);
+            Dtua = DateTimeStringToDouble(form.GetFormProperty(FormProperty.AcceptDateTimeUtc));
+            Dtuc = DateTimeStringToDouble(form.GetFormProperty(FormProperty.CreateDateTimeUtc));
+            Dtul = DateTimeStringToDouble(form.GetFormProperty(FormProperty.LockDateTimeUtc));
+            Lata = FpLib.StringToDouble(form.GetFormProperty(FormProperty.AcceptLatitude), 0.0);
+            Latc = FpLib.StringToDouble(form.GetFormProperty(FormProperty.CreateLatitude), 0.0);
+            Latl = FpLib.StringToDouble(form.GetFormProperty(FormProperty.LockLatitude), 0.0);
             // Prefers the locked position, then the accepted one, then the created one. Zero is
             // read as "not set", so a real coordinate of exactly 0 is skipped.
             Lat = GetBest(Latl, Lata, Latc);
-            Lona = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormCreatedMinLon), 0.0);
-            Lonc = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormCreatedMaxLon), 0.0);
-            Lonl = FpLib.StringToDouble(form.GetFormProperty(FormProperty.FormLockedLon), 0.0);
+            Lona = FpLib.StringToDouble(form.GetFormProperty(FormProperty.AcceptLongitude), 0.0);
+            Lonc = FpLib.StringToDouble(form.GetFormProperty(FormProperty.CreateLongitude), 0.0);
+            Lonl = FpLib.StringToDouble(form.GetFormProperty(FormProperty.LockLongitude), 0.0);
             Lon = GetBest(Lonl, Lona, Lonc);
             Fields = new List<FpJsonField>();
             // Fields keep the order of form.Fields.

@@ -648,12 +648,12 @@ namespace Priveno.Net.Fp
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
-        public static string ByteToString(byte[] data)
+        public static string ByteToString(this byte[] data)
         {
             return TEXT_ENCODING.GetString(data, 0, data.Length);
         }
 
-        public static byte[] StringToByte(string text)
+        public static byte[] StringToByte(this string text)
         {
             return TEXT_ENCODING.GetBytes(text);
         }
@@ -701,7 +701,7 @@ namespace Priveno.Net.Fp
             return data;
         }
 
-        public static string ByteToBase64(byte[] byt)
+        public static string ByteToBase64(this byte[] byt)
         {
             try
             {
@@ -718,7 +718,7 @@ namespace Priveno.Net.Fp
             return "";
         }
 
-        public static byte[] Base64ToByte(string strBase64)
+        public static byte[] Base64ToByte(this string strBase64)
         {
             return Convert.FromBase64String(strBase64);
         }

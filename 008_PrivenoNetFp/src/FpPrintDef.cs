@@ -9,7 +9,7 @@ namespace Priveno.Net.Fp
 	/// PropertyChanged after storing.
 	/// </summary>
 	[DataContract]
-	public sealed class FpPrintDef : FpBase, IFpPrintDef, IComparable, INotifyPropertyChanged
+	public sealed class FpPrintDef : FpBase, IFpPrintDef, IFpPrintItem, IComparable, INotifyPropertyChanged
     {
         #region Fields
 

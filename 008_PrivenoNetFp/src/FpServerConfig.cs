@@ -87,19 +87,19 @@ namespace Priveno.Net.Fp
 				if (_settingTemplates == null)
 				{
 					var list = new List<IFpSettingTemplate>();
-					list.Add(new FpSettingTemplate(SettingType.NumericValue,	"MaxExportAttempts", 3, "17", "Maximum number of progressively delayed export attempts",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "OutputFolder", 100, "", "Root folder for exported files",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPAddressOfSender", 50, "", "When exporting, email address of sender",null));
-					list.Add(new FpSettingTemplate(SettingType.PickListValue, 	"SMTPEnableSSL", 10, "No", "Whether to use SSL when sending email", new string[] {"Yes", "No"}));
+					list.Add(new FpSettingTemplate(SettingType.Numeric,	"MaxExportAttempts", 3, "17", "Maximum number of progressively delayed export attempts",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "OutputFolder", 100, "", "Root folder for exported files",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPAddressOfSender", 50, "", "When exporting, email address of sender",null));
+					list.Add(new FpSettingTemplate(SettingType.List, 	"SMTPEnableSSL", 10, "No", "Whether to use SSL when sending email", new string[] {"Yes", "No"}));
 					list.Add(new FpSettingTemplate(SettingType.Password,		"SMTPPassword", 50, "", "Password for sending email by SMTP",null));
-					list.Add(new FpSettingTemplate(SettingType.NumericValue,	"SMTPPort", 5, "0", "SMTP port to use (0 = not specified)",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPReplyToAddress", 50, "", "Reply-To address when sending email via SMTP",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPReplyToName",	50, "", "Reply-To name when sending email via SMTP",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPSenderName", 50, "", "Sender name when sending email via SMTP",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPServerAddress", 50, "", "Server address when sending email via SMTP",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "SMTPUserName", 50, "", "SMTP server user name",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "TempFolder", 100, "", "Root folder for export temporary files",null));
-					list.Add(new FpSettingTemplate(SettingType.StringValue,	    "TemplateFolder", 100, "", "Root folder for export document templates",null));
+					list.Add(new FpSettingTemplate(SettingType.Numeric,	"SMTPPort", 5, "0", "SMTP port to use (0 = not specified)",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPReplyToAddress", 50, "", "Reply-To address when sending email via SMTP",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPReplyToName",	50, "", "Reply-To name when sending email via SMTP",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPSenderName", 50, "", "Sender name when sending email via SMTP",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPServerAddress", 50, "", "Server address when sending email via SMTP",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "SMTPUserName", 50, "", "SMTP server user name",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "TempFolder", 100, "", "Root folder for export temporary files",null));
+					list.Add(new FpSettingTemplate(SettingType.Text,	    "TemplateFolder", 100, "", "Root folder for export document templates",null));
 					
 					_settingTemplates = list;
 				}

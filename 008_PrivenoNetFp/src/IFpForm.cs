@@ -105,6 +105,9 @@ namespace Priveno.Net.Fp
         // Imports FormProperties into the form, merge mode.
         void AutoPopulate(List<IFpProperty> source);
 
+        // Imports the fields of a task sent through the API, matched by name.
+        void AutoPopulate(List<ApiField> source);
+
         // Imports smart data items into any smart fields in the form.
         // The source field is not enriched by the smart data it offers, however it does appear in the list of smart fields to be populated.
         void AutoPopulate(IEnumerable<FpSmartDataItem> source, IFpField sourceField);

@@ -12,6 +12,7 @@ namespace Priveno.Net.Fp
         Error = 3,
         Exception = 4,
         Audit = 5,
-        Security = 6
+        Security = 6,
+        Warning = 7
     }
 }

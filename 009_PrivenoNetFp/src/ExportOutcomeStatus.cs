@@ -8,6 +8,10 @@ namespace Priveno.Net.Fp
         Unknown = 0,
         Success = 1,
         Fail = 2,
-        Invalid = 3
+        Invalid = 3,
+        /// <summary>
+        /// Failed for now: the item goes back to the queue to be tried again.
+        /// </summary>
+        Errored = 4
     }
 }

@@ -8,6 +8,7 @@ namespace Priveno.Net.Fp
         Text = 0,
         Numeric = 1,
         List = 2,
-        Date = 3
+        Date = 3,
+        File = 4
     }
 }

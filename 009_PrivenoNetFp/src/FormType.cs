@@ -11,6 +11,8 @@ namespace Priveno.Net.Fp
         SearchCriteria = 3,
         SearchResult = 4,
         SearchDetails = 5,
-        Audit = 6
+        Audit = 6,
+        Test = 7,
+        SearchAssistant = 8
     }
 }

@@ -9,6 +9,7 @@ namespace Priveno.Net.Fp
 
         AutoPreferredNetwork,
 
-        Manual
+        Manual,
+        Sync
     }
 }

@@ -83,7 +83,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                 String result = "OK";
 
                 // Log exportitem activity
-                this.WriteLog("DocBookendConnector is executing.", EntryType.Date, "DocConnector.ExportItem", 0);
+                this.WriteLog("DocBookendConnector is executing.", EntryType.Event, "DocConnector.ExportItem", 0);
 
                 // load settings
                 LoadSettings();
@@ -113,21 +113,21 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                     ExportOutcomeStatus outcome;
                     if (result == "OK")
                     {
-                        this.WriteLog("Successfully completed export for " + frm.FormId.ToString(), EntryType.Date, "DocConnector.ExportItem", 0);
+                        this.WriteLog("Successfully completed export for " + frm.FormId.ToString(), EntryType.Event, "DocConnector.ExportItem", 0);
                         outcome = ExportOutcomeStatus.Success;
                     }
                     else
                     {
-                        this.WriteLog(("Export failed for " + frm.FormId.ToString()) + ": " + result, EntryType.Date, "DocConnector.ExportItem", 0);
-                        outcome = ExportOutcomeStatus.Failure;
+                        this.WriteLog(("Export failed for " + frm.FormId.ToString()) + ": " + result, EntryType.Event, "DocConnector.ExportItem", 0);
+                        outcome = ExportOutcomeStatus.Fail;
                     }
                     return (IFpExportItem)new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, outcome, exportItem.AttemptCount, exportItem.ProcessId, result, exportItem.ExportStateData);
                 }
                 else
                 {
-                    this.WriteLog("DocConnector failed to export: could not find template file.", EntryType.Date, "DocConnector.ExportItem", 0);
+                    this.WriteLog("DocConnector failed to export: could not find template file.", EntryType.Event, "DocConnector.ExportItem", 0);
                     // fail with missing template
-                    return (IFpExportItem)new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Failure, exportItem.AttemptCount, exportItem.ProcessId, "Template file missing", exportItem.ExportStateData);
+                    return (IFpExportItem)new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Template file missing", exportItem.ExportStateData);
 
                 }
             }
@@ -137,7 +137,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                 this.WriteLog((("DocConnector exception with form " + frm.FormId.ToString()) + ": ") + ex.Message, EntryType.Exception, base.GetType().Name + ".ExportForm", frm.FormId);
 
                 // fail with error
-                return (IFpExportItem)new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Failure, exportItem.AttemptCount, exportItem.ProcessId, "Form not passed to export connector.", exportItem.ExportStateData);
+                return (IFpExportItem)new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Form not passed to export connector.", exportItem.ExportStateData);
             }
         }
 
@@ -376,7 +376,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                     {
                         if (_sendToUser == true)
                         {
-                            _msg.AddRecipient(frm.GetFormProperty(FormProperty.CreatedByEmail));
+                            _msg.AddRecipient(frm.GetFormProperty(FormProperty.UserEmail));
                         }
                     }
                     catch (Exception ex)
@@ -434,7 +434,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
 
                 // Events flagged as exceptions are logged as Exception entries. All other events
                 // are logged with the Date entry type.
-                EntryType entryType = e.IsException ? EntryType.Exception : EntryType.Date;
+                EntryType entryType = e.IsException ? EntryType.Exception : EntryType.Event;
 
                 this.WriteLog(details, entryType, "EmailerClass", 0);
             }

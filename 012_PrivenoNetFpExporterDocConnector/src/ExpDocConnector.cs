@@ -446,7 +446,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
             {
                 string strMessage = "OK";
 
-                WriteLog("DocConnector is executing.", EntryType.Information, "DocConnector.ExportItem");
+                WriteLog("DocConnector is executing.", EntryType.Event, "DocConnector.ExportItem");
 
                 //Load all of the settings
                 LoadSettings();
@@ -484,15 +484,15 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                     ExportOutcomeStatus newStatus;
                     if (strMessage == "OK")
                     {
-                        WriteLog("Successfully completed export for " + frm.FormId.ToString(), EntryType.Information,
+                        WriteLog("Successfully completed export for " + frm.FormId.ToString(), EntryType.Event,
                             "DocConnector.ExportItem");
-                        newStatus = ExportOutcomeStatus.Successful;
+                        newStatus = ExportOutcomeStatus.Success;
                     }
                     else
                     {
-                        WriteLog("Export failed for " + frm.FormId.ToString() + ": " + strMessage, EntryType.Information,
+                        WriteLog("Export failed for " + frm.FormId.ToString() + ": " + strMessage, EntryType.Event,
                             "DocConnector.ExportItem");
-                        newStatus = ExportOutcomeStatus.Failed;
+                        newStatus = ExportOutcomeStatus.Fail;
                     }
 
                     FpExportItem responseItem = new Priveno.Net.Fp.FpExportItem(
@@ -510,7 +510,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                     return responseItem;
                 }
 
-                WriteLog("DocConnector failed to export: could not find template file.", EntryType.Information,
+                WriteLog("DocConnector failed to export: could not find template file.", EntryType.Event,
                     "DocConnector.ExportItem");
 
                 FpExportItem responseItemError = new FpExportItem(
@@ -519,7 +519,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                     exportItem.ParentFormId,
                     exportItem.FormId,
                     exportItem.DestName,
-                    ExportOutcomeStatus.Failed,
+                    ExportOutcomeStatus.Fail,
                     exportItem.AttemptCount,
                     exportItem.ProcessId,
                     "Template file missing",
@@ -540,7 +540,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                     exportItem.ParentFormId,
                     exportItem.FormId,
                     exportItem.DestName,
-                    ExportOutcomeStatus.Failed,
+                    ExportOutcomeStatus.Fail,
                     exportItem.AttemptCount,
                     exportItem.ProcessId,
                     "Form not passed to export connector.",
@@ -1032,7 +1032,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
 
                         try
                         {
-                            if (_sendToUser) _msg.AddRecipient(frm.GetFormProperty(FormProperty.CreatedBy));
+                            if (_sendToUser) _msg.AddRecipient(frm.GetFormProperty(FormProperty.User));
                         }
                         catch (Exception ex)
                         {
@@ -1091,7 +1091,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
             if (e != null)
             {
                 string msgTxt = e.GetDetails();
-                EntryType entryType = (e.IsException) ? EntryType.Error : EntryType.Information;
+                EntryType entryType = (e.IsException) ? EntryType.Error : EntryType.Event;
                 WriteLog(msgTxt, entryType, "EmailerClass");
             }
         }
@@ -1178,13 +1178,13 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                 string strFormRef;
 
                 // A non-empty form description is used in place of the numeric FormId.
-                if (frm.GetFormProperty(FormProperty.Description) == "")
+                if (frm.GetFormProperty(FormProperty.FormDescription) == "")
                 {
                     strFormRef = frm.FormId.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    strFormRef = frm.GetFormProperty(FormProperty.Description);
+                    strFormRef = frm.GetFormProperty(FormProperty.FormDescription);
                 }
 
                 string strSuffix1 = GetPropertyByPropertyName(frm, _fileNameSuffix1, 40);

@@ -43,7 +43,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "WebServiceBaseAddress",
                 SettingDescription = "Base Address of End Point",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = ""
             });
             st.Add(new FpExportSettingTemplate()
@@ -51,7 +51,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "EndPointMethodUrl",
                 SettingDescription = "Client Save Method example api/transfer/saveitem",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = "api/saveitem"
             });
             st.Add(new FpExportSettingTemplate()
@@ -59,7 +59,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "DocumentsPath",
                 SettingDescription = "Document path to save files to",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"C:\Priveno"
             });
             st.Add(new FpExportSettingTemplate()
@@ -67,7 +67,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "TemplatesPath",
                 SettingDescription = "Templates path to save files to",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"C:\Priveno"
             });
             st.Add(new FpExportSettingTemplate()
@@ -75,7 +75,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "WordDocumentCompleted",
                 SettingDescription = "Is the word document complete",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"false"
             });
             st.Add(new FpExportSettingTemplate()
@@ -83,7 +83,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "WordDocumentPublished",
                 SettingDescription = "Is the word document published",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"false"
             });
             st.Add(new FpExportSettingTemplate()
@@ -91,7 +91,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "PDFDocumentCompleted",
                 SettingDescription = "Is the pdf document complete",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"false"
             });
             st.Add(new FpExportSettingTemplate()
@@ -99,7 +99,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "PDFDocumentPublished",
                 SettingDescription = "Is the pdf document published",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"false"
             });
             st.Add(new FpExportSettingTemplate()
@@ -107,7 +107,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "SavedFileName",
                 SettingDescription = "Name of file to save as",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"PrivenoLog"
             });
 
@@ -117,7 +117,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 SettingName = "SendToCogTimeoutMins",
                 SettingDescription = "How long to wait (mins) when sending to CoG",
                 IsMandatory = true,
-                SettingType = ExportSettingType.String,
+                SettingType = ExportSettingType.Text,
                 SettingValueDefault = @"2"
             });
 
@@ -133,98 +133,98 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
             {
                 Description = "Job Number",
                 IsMandatory = true,
-                MappingDataType = ExportDataType.DecimalData,
+                MappingDataType = ExportDataType.Decimal,
                 TargetName = "JobId"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Subjects Name",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "SubjectsName"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Log Entry Date",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.DateData,
+                MappingDataType = ExportDataType.DateTime,
                 TargetName = "LogEntryDate"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Operatives Names",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "OperativesNames"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Direct Visual",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.BooleanData,
+                MappingDataType = ExportDataType.Boolean,
                 TargetName = "DirectVisual"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Subject Sighted",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.BooleanData,
+                MappingDataType = ExportDataType.Boolean,
                 TargetName = "SubjectSighted"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Subjects Clothing",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "SubjectsClothing"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Distance Walked",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "DistanceWalked"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Distance Travelled",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "DistanceTravelled"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Distance Driver or Passenger",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "DistanceDriverPassenger"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "ID Confirmed",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.BooleanData,
+                MappingDataType = ExportDataType.Boolean,
                 TargetName = "IDConfirmed"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Method of Identification",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "MethodOfIdentification"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "SD Cards Used",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.TextData,
+                MappingDataType = ExportDataType.String,
                 TargetName = "SDCardsUsed"
             });
             mt.Add(new FpExportMappingTemplate()
             {
                 Description = "Operative Signature",
                 IsMandatory = false,
-                MappingDataType = ExportDataType.ImageData,
+                MappingDataType = ExportDataType.ImageEmbedded,
                 TargetName = "OperativeSignature"
             });
 
@@ -419,7 +419,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
             {
                 // The failure is logged before it is turned into a message, so the full exception
                 // text is kept even when the returned message is shortened.
-                WriteLogIntermediate("SendToWebService Failed " + ex.Message, EntryType.ExportConnectorError, ex.Message, false, frm.FormId);
+                WriteLogIntermediate("SendToWebService Failed " + ex.Message, EntryType.Error, ex.Message, false, frm.FormId);
                 if (ex.Message.ToString().ToLower().Contains("invalid job number"))
                 {
                     // The job number is read from the first exportable field, which relies on the

@@ -112,7 +112,7 @@ namespace Priveno.Net.Fp.Exporter.ExampleConnector
             try
             {
                     // Write to log (will be visble in Web Admin under Export Log)
-                WriteLog("ExpExampleConnector is writing " + form.FormId + " to file.", EntryType.Information, "ExampleConnector.ExportItem", form.FormId);
+                WriteLog("ExpExampleConnector is writing " + form.FormId + " to file.", EntryType.Event, "ExampleConnector.ExportItem", form.FormId);
 
                 // Get export settings defined in Web Admin in a specific export rule.
                 IFpExportConnectorAssignment exportConnectorAssignment = ((IFpExportConnectorAssignment)exportAssignment);
@@ -153,18 +153,18 @@ namespace Priveno.Net.Fp.Exporter.ExampleConnector
                 // Set status of processed item - only relevant if item is exported using export rule type EnqueueExportables
                 // or when using export rule type InvokeConnector using Web Client REST interface (POST /ep2/export)
                 // Should be OK if exported successfully
-                exportItem.OutcomeStatus = ExportOutcomeStatus.OK;
+                exportItem.OutcomeStatus = ExportOutcomeStatus.Success;
                 // This text is shown in Web Admin for the item.
                 exportItem.LogText = "OK"; // Optional message to be displayed in Web Admin. If returning an error message, be aware of max length.
 
                 // Write to log (will be visble in Web Admin under Export Log)
-                    WriteLog("Successfully completed export for " + form.FormId, EntryType.Information, "ExampleConnector.ExportItem", 0);
+                    WriteLog("Successfully completed export for " + form.FormId, EntryType.Event, "ExampleConnector.ExportItem", 0);
             }
             catch (Exception ex)
             {
                 // Something went wrong
                 // Set status of processed item - only relevant if item is exported using export rule type EnqueueExportables
-                exportItem.OutcomeStatus = ExportOutcomeStatus.ExportFailed;
+                exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
                 // The exception message goes straight into LogText; long messages may need
                 // trimming to fit the length the log accepts.
                 exportItem.LogText = ex.Message;

@@ -14,7 +14,7 @@ namespace Priveno.Net.Fp.Exporter.TaskingConnector
             {
                 // Non-completed forms are reported as successful so they are not retried, even
                 // though nothing is exported.
-                exportStatus = ExportOutcomeStatus.Successful;
+                exportStatus = ExportOutcomeStatus.Success;
             }
             else
             {
@@ -44,20 +44,20 @@ namespace Priveno.Net.Fp.Exporter.TaskingConnector
                     // Queue the task
                     if (base.ExportResources.QueueForm(clonedForm, userName))
                     {
-                        exportStatus = ExportOutcomeStatus.Successful;
+                        exportStatus = ExportOutcomeStatus.Success;
                     }
                     else
                     {
                         // Queueing failed after a clone was made, so the export is marked
                         // retryable rather than failed for good.
-                        exportStatus = ExportOutcomeStatus.TemporarilyFailed;
+                        exportStatus = ExportOutcomeStatus.Errored;
                     }
                 }
                 else
                 {
                     // No clone means the task could not be produced from these settings, so
                     // retrying would not help.
-                    exportStatus = ExportOutcomeStatus.PermanentlyFailed;
+                    exportStatus = ExportOutcomeStatus.Fail;
                 }
             }
 

@@ -221,7 +221,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
             {
                 if (frm != null)
                 {
-                    objOperative.OperativeName = frm.GetFormProperty(FormProperty.USER_FULLNAME);
+                    objOperative.OperativeName = frm.GetFormProperty(FormProperty.User);
                 }
             }
             catch (Exception ex)
