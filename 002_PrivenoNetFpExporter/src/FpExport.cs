@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.IO;
-using Priveno.Net.Fp.Std.WebClientRepositories;
 using Priveno.Net.Fp.Std.Model;
-using Priveno.Net.Fp.Std.Sdk;
 using System.Reflection;
 
 namespace Priveno.Net.Fp.Exporter

@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Priveno.Net.Fp.Std.Sdk;
 using System.Net;
 using SecurityProtocolType = System.Net.SecurityProtocolType;
 using System.Diagnostics;
 using Priveno.Net.Fp.Std.Model;
 using System.Reflection;
-using Microsoft.IdentityModel.Clients.ActiveDirectory;
-using Priveno.Net.Fp.Model.Server;
 
 
 using Microsoft.Win32;
-using Priveno.Net.Fp.Std.Model.Server;
 
 namespace Priveno.Net.Fp.Exporter
 {

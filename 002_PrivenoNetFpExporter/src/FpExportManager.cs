@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Linq;
-using Priveno.Net.Fp.Std.Sdk;
 using Priveno.Net.Fp.Std.Model;
 
 

@@ -63,7 +63,7 @@ namespace Priveno.Net.Fp.Exporter
                         if (localEntryTimestamp != remoteEntryTimestamp)
                         {
                             // Newer version of the file is on the server - download it.   
-                            this._exporter.WriteLog("Downloading " + remoteEntry.Key + ", newer version found", Std.Model.EntryType.Information,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
+                            this._exporter.WriteLog("Downloading " + remoteEntry.Key + ", newer version found", EntryType.Event,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
                             if (!await DownloadFile(systemKey, remoteEntry.Key, remoteEntry.Value))
                             {
                                 result = false;
@@ -78,7 +78,7 @@ namespace Priveno.Net.Fp.Exporter
                     else
                     {
                         // File not found locally - found a newe file.
-                        this._exporter.WriteLog("Downloading " + remoteEntry.Key + ", new file found", Std.Model.EntryType.Information,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
+                        this._exporter.WriteLog("Downloading " + remoteEntry.Key + ", new file found", EntryType.Event,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
                         if (!await DownloadFile(systemKey, remoteEntry.Key, remoteEntry.Value))
                         {
                             result = false;
@@ -98,7 +98,7 @@ namespace Priveno.Net.Fp.Exporter
                     else
                     {
                         // No matching file found remotely, so delete the local file.
-                        this._exporter.WriteLog("Deleting " + localEntry.Key + " as no matching file on server", Std.Model.EntryType.Information,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
+                        this._exporter.WriteLog("Deleting " + localEntry.Key + " as no matching file on server", EntryType.Event,"FpTemplatesSynchroniser.SynchroniseTemplates", 0, "");
                         this.DeleteLocalFile(systemKey, localEntry.Key);
                     }
                 }
@@ -147,7 +147,7 @@ namespace Priveno.Net.Fp.Exporter
                 // rooted are rejected, because Path.Combine returns a rooted fileName unchanged.
                 if (!this.IsInTemplateFolder(filePath))
                 {
-                    this._exporter.WriteLog("Did not download " + fileName + ": the file name does not resolve to a location inside the template folder.", Std.Model.EntryType.Warning, "FpTemplateSynchroniser.DownloadFile", 0, "");
+                    this._exporter.WriteLog("Did not download " + fileName + ": the file name does not resolve to a location inside the template folder.", EntryType.Warning, "FpTemplateSynchroniser.DownloadFile", 0, "");
                     return false;
                 }
 
@@ -167,19 +167,19 @@ namespace Priveno.Net.Fp.Exporter
                     // Setting the write time to the server stamp makes the next local scan produce
                     // the same string, so the file is not downloaded again.
                     File.SetLastWriteTimeUtc(filePath, ts.DateTime);
-                    this._exporter.WriteLog("Downloaded " + fileName + ".", Std.Model.EntryType.Information, "FpTemplateSynchroniser.DownloadFile", 0, "");
+                    this._exporter.WriteLog("Downloaded " + fileName + ".", EntryType.Event, "FpTemplateSynchroniser.DownloadFile", 0, "");
                     return true;
                 }
                 else
                 {
-                    this._exporter.WriteLog("Did not download " + fileName + " due to ambiguous remote timestamp.", Std.Model.EntryType.Warning, "FpTemplateSynchroniser.DownloadFile", 0, "");
+                    this._exporter.WriteLog("Did not download " + fileName + " due to ambiguous remote timestamp.", EntryType.Warning, "FpTemplateSynchroniser.DownloadFile", 0, "");
                     return false;
                 }
 
             }
             catch (Exception e)
             {
-                this._exporter.WriteLog("Did not download " + fileName + ": " + e.Message, Std.Model.EntryType.Error, "FpTemplateSynchroniser.DownloadFile", 0, "");
+                this._exporter.WriteLog("Did not download " + fileName + ": " + e.Message, EntryType.Error, "FpTemplateSynchroniser.DownloadFile", 0, "");
                 return false;
             }
         }
@@ -211,11 +211,11 @@ namespace Priveno.Net.Fp.Exporter
 
                 String filePath = Path.Combine(this._templateFolderPath, fileName);
                 File.Delete(filePath);
-                this._exporter.WriteLog("Deleted " + fileName + ".", Std.Model.EntryType.Information, "FpTemplateSynchroniser.DeleteLocalFile", 0, "");
+                this._exporter.WriteLog("Deleted " + fileName + ".", EntryType.Event, "FpTemplateSynchroniser.DeleteLocalFile", 0, "");
             }
             catch (Exception e)
             {
-                this._exporter.WriteLog("Unable to delete " + fileName + ": " + e.Message, Std.Model.EntryType.Error, "FpTemplateSynchroniser.DeleteLocalFile", 0, "");
+                this._exporter.WriteLog("Unable to delete " + fileName + ": " + e.Message, EntryType.Error, "FpTemplateSynchroniser.DeleteLocalFile", 0, "");
             }
 
         }

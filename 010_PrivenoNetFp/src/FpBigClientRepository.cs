@@ -786,7 +786,7 @@ namespace Priveno.Net.Fp
                 {
                     BuildMicrosoftClient();
                 }
-                AuthenticationResult result = await _microsoftClient.AcquireTokenForClient(_microsoftClientScopes).ExecuteAsync();
+                Microsoft.Identity.Client.AuthenticationResult result = await _microsoftClient.AcquireTokenForClient(_microsoftClientScopes).ExecuteAsync();
                 return result.AccessToken;
 
             }

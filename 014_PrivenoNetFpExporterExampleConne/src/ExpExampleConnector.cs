@@ -1,8 +1,3 @@
-using Welmerel.Priveno.Common;
-using Welmerel.Priveno.ExportRulesApi;
-using Welmerel.Priveno.ExportRulesApi.Constants;
-using Welmerel.Priveno.ExportRulesApi.Modules;
-using Welmerel.Priveno.ExportRulesApi.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,9 +123,9 @@ namespace Priveno.Net.Fp.Exporter.ExampleConnector
                 sb.Append("\r\n");
                 // The creation date is written using the value's own string conversion, so its
                 // format depends on what GetFormProperty returns.
-                sb.Append("Created on " + form.GetFormProperty(Enums.FormProperty.RecordDateCreated));
+                sb.Append("Created on " + form.GetFormProperty(FormProperty.CreateDateTimeLocal));
                 sb.Append("\r\n");
-                sb.Append("Created by " + form.GetFormProperty(Enums.FormProperty.UserCreatedFormFullName));
+                sb.Append("Created by " + form.GetFormProperty(FormProperty.User));
                 sb.Append("\r\n\r\n");
                 sb.Append("This form contains the following fields:\r\n");
 
@@ -206,8 +201,8 @@ namespace Priveno.Net.Fp.Exporter.ExampleConnector
             // Each call appends to _baseRequiredMappings on the base class, so calling this method
             // more than once adds the same mappings again. The arguments are the target name,
             // description, data type, order, and two flags; only TargetName1 sets the last flag.
-            AddRequiredMapping("TargetName1", "This is a string field", Enums.ExportDataType.String, 1, false, true);
-            AddRequiredMapping("TargetName2", "This is a date field", Enums.ExportDataType.Date, 2, false, false);
+            AddRequiredMapping("TargetName1", "This is a string field", ExportDataType.String, 1, false, true);
+            AddRequiredMapping("TargetName2", "This is a date field", ExportDataType.DateTime, 2, false, false);
             return this._baseRequiredMappings;
         }
 
@@ -224,7 +219,7 @@ namespace Priveno.Net.Fp.Exporter.ExampleConnector
             // Like the mappings, this appends to a base-class list on every call. The empty string
             // is the default value, and the first flag is set, so the rule is expected to supply a
             // folder.
-            AddRequiredSetting("FolderPath", "Where to save the exported text file", Enums.ExportSettingType.String, "", true, false);
+            AddRequiredSetting("FolderPath", "Where to save the exported text file", ExportSettingType.Text, "", true, false);
             return this._baseRequiredSettings;
         }
 

@@ -1,4 +1,3 @@
-using Priveno.Net.Fp.Std.Sdk;
 using System;
 using System.Collections.Generic;
 

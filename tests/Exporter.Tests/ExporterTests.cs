@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Priveno.Net.Fp;
+using Xunit;
+
+namespace Exporter.Tests
+{
+    public class ExporterTests : IClassFixture<ExporterRun>
+    {
+        private readonly ExporterRun _run;
+
+        public ExporterTests(ExporterRun run)
+        {
+            _run = run;
+        }
+
+        [Fact]
+        public void StartsAnExporterPerSystemKeyAndStops()
+        {
+            Assert.True(_run.Manager.IsStopped);
+            Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'demo'."));
+            Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'second'."));
+            Assert.Contains("All export processes stopped.", _run.Log);
+            Assert.Equal(2, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
+        }
+
+        [Fact]
+        public void RegistersTheConnectorsBesideItAndDropsOrphans()
+        {
+            List<BigServer.ConnectorRecord> records = _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json");
+
+            Assert.Equal(new[] { "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
+            Assert.All(records, r => Assert.False(r.IsOld));
+            DtoConnectorRegistration example = records.Single(r => r.Registration.ConnectorName == "ExampleConnector").Registration;
+            Assert.Equal("ExampleConnector.dll", example.ConnectorDllName);
+            Assert.Equal("FolderPath", example.RequiredSettings.Single().SettingName);
+        }
+
+        [Fact]
+        public void ExportsAQueuedFormThroughItsAssignmentsConnectorAndReportsTheOutcome()
+        {
+            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.Assignment == "Example export");
+            string file = Path.Combine(_run.Big.Root, "exports", "example", _run.Big.ReadContainerForm(outcome.ContainerId).FormId + ".txt");
+
+            Assert.Equal("Processed", outcome.Status);
+            Assert.Equal("OK", outcome.LogText);
+            Assert.Contains("Content of form Visit", File.ReadAllText(file));
+            Assert.Contains("Name: Ada Lovelace\r\n", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void RetryableOutcomeGoesBackToTheQueueAndIsTriedAgain()
+        {
+            List<BigServer.OutcomeRecord> missing = _run.Outcomes.Where(o => o.Assignment == "Missing export").ToList();
+
+            Assert.True(missing.Count >= 2);
+            Assert.All(missing, o => Assert.Equal("AwaitingRetry", o.Status));
+            Assert.Equal("Export connector MissingConnector not found.", missing[0].LogText);
+            Assert.Equal(new[] { 1, 2 }, missing.Take(2).Select(o => o.AttemptCount));
+        }
+
+        [Fact]
+        public void WeedsProcessedItemsAndKeepsThoseAwaitingRetry()
+        {
+            List<DtoQueueItem> queue = _run.Big.Read<List<DtoQueueItem>>("queue.json");
+
+            Assert.Equal(new[] { "Missing export" }, queue.Select(q => q.OperationName));
+        }
+
+        [Fact]
+        public void KeepsTheTemplateFolderInStepWithBig()
+        {
+            string templates = Path.Combine(_run.Big.Root, "exports", "templates");
+
+            Assert.Equal(File.ReadAllBytes(Path.Combine(_run.Big.Folder("demo"), "templates", "Visit.docx")), File.ReadAllBytes(Path.Combine(templates, "Visit.docx")));
+            Assert.False(File.Exists(Path.Combine(templates, "Stale.docx")));
+        }
+
+        [Fact]
+        public void TaskingClonesTheCompletedFormIntoATaskQueuedAtBig()
+        {
+            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.Assignment == "Tasking export");
+            DtoTaskQueueItem task = _run.Big.Read<List<DtoTaskQueueItem>>("tasks.json").Single();
+            IFpForm source = _run.Big.ReadContainerForm(outcome.ContainerId);
+            IFpForm clone = _run.Big.ReadContainerForm(task.ContainerId);
+
+            Assert.Equal("Processed", outcome.Status);
+            Assert.Equal("field.worker@demo.example", task.UserName);
+            Assert.Equal("Saved", task.TaskState);
+            Assert.Equal("Task", clone.FormDef.AltFormName);
+            Assert.Equal(source.FormId, FpLib.StringToDecimal(clone.GetFormProperty(FormProperty.ClonedFromId), 0));
+            Assert.Equal("Charles Babbage", clone.Fields.Single(f => f.FieldDef.AltFieldName == "Name").TextValue);
+        }
+    }
+}
