@@ -4,7 +4,7 @@ using Priveno.Net.Fp.Exporter;
 using System.ServiceModel;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Priveno.Net.Fp.Exporter.AFISConnector.QuaveTro;
+using Priveno.Net.Fp.Exporter.FacialRecognitionConnector.QuaveTro;
 
 namespace Priveno.Net.Fp.Exporter.AFISConnector
 {
@@ -32,7 +32,7 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                 try
                 {
                     HttpClient client = new HttpClient(new HttpClientHandler());
-                    client.BaseAddress = new Uri("https://localhost:44336/");
+                    client.BaseAddress = new Uri(GetAssignmentSetting((IFpExportConnectorAssignment)exportAssignment, "APIURL"));
                     Dictionary<string, string> temp = new Dictionary<string, string>();
                     var _cs = (IFpExportResources)this.ExportResources;
                     temp.Add("syskey", this.ExportResources.systemKey);

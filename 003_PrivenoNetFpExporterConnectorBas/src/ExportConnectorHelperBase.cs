@@ -6,7 +6,6 @@ using System.IO;
 using System.Net.Mail;
 using System.Text;
 using System.Threading.Tasks;
-using Priveno.Net.Fp.Exporter.DocGenerator;
 using Priveno.Net.Fp.Exporter.SendMailer;
 using Aspose.Words;
 using Document = Aspose.Words.Document;
@@ -1097,7 +1096,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             strSaveFolder = "";
             try
             {
-                DocGenerator.DocGenerator mg = new DocGenerator.DocGenerator();
+                DocGenerator mg = new DocGenerator();
                 mg.RaiseWriteLogEvent += OnManageMessage;
                 Document doc = mg.CreateDocument(base.ExportResources, 
                         frm, strTemplateFilename, _templateFolderPath, 

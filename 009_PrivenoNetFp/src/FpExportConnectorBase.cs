@@ -62,7 +62,7 @@ namespace Priveno.Net.Fp
         /// formId is accepted but not passed on. Needs export resources from Initialize; with none
         /// the call throws.
         /// </summary>
-        protected void WriteLog(string message, EntryType entryType, string location, decimal formId)
+        protected void WriteLog(string message, EntryType entryType, string location, decimal formId = 0)
         {
             var logArgs = new LogEventArgs() { EntryType = entryType, LogText = message, Location = location};
             _baseExportResources.WriteLog(logArgs);

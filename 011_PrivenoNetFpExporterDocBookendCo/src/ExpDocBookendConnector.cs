@@ -8,7 +8,6 @@ using Priveno.Net.Fp.Exporter.SendMailer;
 using System.IO;
 using Aspose.Words;
 using System.Threading.Tasks;
-using Priveno.Net.Fp.Exporter.DocGenerator;
 
 namespace Priveno.Net.Fp.Exporter.DocBookendConnector
 {
@@ -146,7 +145,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
             try
             {
                 // Create document object
-                DocGenerator.DocGenerator generator = new DocGenerator.DocGenerator();
+                DocGenerator generator = new DocGenerator();
                 Aspose.Words.Document doc = generator.CreateDocument(this.ExportResources, frm, strTemplateFilename, _templateFolderPath, true, false, false);
 
                 // Create directory

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Aspose.Words;
 using Priveno.Net.Fp;
-using Priveno.Net.Fp.Exporter.DocGenerator;
 using Priveno.Net.Fp.Exporter.SendMailer;
 
 namespace Priveno.Net.Fp.Exporter.DocConnector
