@@ -72,7 +72,7 @@ namespace Exporter.Tests
 
     /// <summary>
     /// One run of the exporter, as the program starts it, against the BIG stand-in: two system
-    /// keys, the sample forms for Example and Tasking, a form whose assignment names a connector
+    /// keys, the sample form for each connector's assignment, a form whose assignment names a connector
     /// that is not installed, an orphan connector record and a stale template. The run ends once the
     /// unmatched form has come back for a second attempt.
     /// </summary>
@@ -106,7 +106,7 @@ namespace Exporter.Tests
             Manager.RaiseLogEntryEvent += (sender, e) => { lock (Log) { Log.Add(e.LogItem.LogText); } };
             Manager.Start();
 
-            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 4, 120);
+            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 6, 120);
             Manager.Stop();
             WaitFor(() => Manager.IsStopped, 90);
         }

@@ -23,7 +23,7 @@ namespace Exporter.Tests
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'demo'."));
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'second'."));
             Assert.Contains("All export processes stopped.", _run.Log);
-            Assert.Equal(2, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
+            Assert.Equal(4, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
         }
 
         [Fact]
@@ -31,11 +31,19 @@ namespace Exporter.Tests
         {
             List<BigServer.ConnectorRecord> records = _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json");
 
-            Assert.Equal(new[] { "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
+            Assert.Equal(new[] { "DocBookendConnector", "DocConnector", "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
             Assert.All(records, r => Assert.False(r.IsOld));
             DtoConnectorRegistration example = records.Single(r => r.Registration.ConnectorName == "ExampleConnector").Registration;
             Assert.Equal("ExampleConnector.dll", example.ConnectorDllName);
             Assert.Equal("FolderPath", example.RequiredSettings.Single().SettingName);
+            Assert.Equal("TargetName1", example.RequiredMappings.First().TargetName);
+            foreach (string documents in new[] { "DocConnector", "DocBookendConnector" })
+            {
+                DtoConnectorRegistration registration = records.Single(r => r.Registration.ConnectorName == documents).Registration;
+                Assert.Contains(registration.RequiredSettings, r => r.SettingName == "DocumentTemplates" && r.IsMandatory);
+                Assert.Contains(registration.RequiredSettings, r => r.SettingName == "SavePdf");
+                Assert.Null(registration.RequiredMappings);
+            }
         }
 
         [Fact]
@@ -76,6 +84,18 @@ namespace Exporter.Tests
 
             Assert.Equal(File.ReadAllBytes(Path.Combine(_run.Big.Folder("demo"), "templates", "Visit.docx")), File.ReadAllBytes(Path.Combine(templates, "Visit.docx")));
             Assert.False(File.Exists(Path.Combine(templates, "Stale.docx")));
+        }
+
+        [Theory]
+        [InlineData("Doc export")]
+        [InlineData("DocBookend export")]
+        public void DocumentConnectorsStopAtTheLicenceCheckAndBigRecordsIt(string assignment)
+        {
+            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.Assignment == assignment);
+
+            Assert.Equal("Processed", outcome.Status);
+            Assert.Contains("licence", outcome.LogText);
+            Assert.DoesNotContain(_run.Outcomes, o => o.LogText.Contains("Template") || o.LogText.Contains("Form not passed"));
         }
 
         [Fact]
