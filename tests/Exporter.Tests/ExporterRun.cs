@@ -106,7 +106,7 @@ namespace Exporter.Tests
             Manager.RaiseLogEntryEvent += (sender, e) => { lock (Log) { Log.Add(e.LogItem.LogText); } };
             Manager.Start();
 
-            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 6, 120);
+            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 8, 120);
             Manager.Stop();
             WaitFor(() => Manager.IsStopped, 90);
         }

@@ -23,7 +23,7 @@ namespace Exporter.Tests
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'demo'."));
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'second'."));
             Assert.Contains("All export processes stopped.", _run.Log);
-            Assert.Equal(4, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
+            Assert.Equal(5, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
         }
 
         [Fact]
@@ -31,7 +31,7 @@ namespace Exporter.Tests
         {
             List<BigServer.ConnectorRecord> records = _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json");
 
-            Assert.Equal(new[] { "DocBookendConnector", "DocConnector", "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
+            Assert.Equal(new[] { "AFISConnector", "DocBookendConnector", "DocConnector", "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
             Assert.All(records, r => Assert.False(r.IsOld));
             DtoConnectorRegistration example = records.Single(r => r.Registration.ConnectorName == "ExampleConnector").Registration;
             Assert.Equal("ExampleConnector.dll", example.ConnectorDllName);
