@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Priveno.Net.Fp;
+using Priveno.Net.Fp.Exporter;
 using Xunit;
 
 namespace Exporter.Tests
@@ -112,6 +114,30 @@ namespace Exporter.Tests
             Assert.Equal("Task", clone.FormDef.AltFormName);
             Assert.Equal(source.FormId, FpLib.StringToDecimal(clone.GetFormProperty(FormProperty.ClonedFromId), 0));
             Assert.Equal("Charles Babbage", clone.Fields.Single(f => f.FieldDef.AltFieldName == "Name").TextValue);
+        }
+    
+        [Fact]
+        public void GivesConnectorsFormsSummariesMediaSerialisationAndTheLog()
+        {
+            FpExport exporter = new FpExport(_run.Big.Server.BaseUrl, "demo", "exporter@demo.example", "local-key", "local-secret", "device", "os", new FpBigClientProxyServer());
+            IFpExportResources resources = exporter;
+            List<string> log = new List<string>();
+            exporter.RaiseLogEntryEvent += (sender, e) => log.Add(e.LogItem.LogText);
+            decimal sourceId = _run.Big.ReadContainerForm(_run.Outcomes.Single(o => o.Assignment == "Tasking export").ContainerId).FormId;
+
+            Assert.Equal(sourceId, resources.GetForm(sourceId, "Visit").FormId);
+            Assert.Null(resources.GetForm(sourceId, "Task"));
+            IFpExportFormSummary clone = Assert.Single(resources.FormSummariesByClonedFromId(sourceId, 0, "Task"));
+            Assert.Empty(resources.FormSummariesByClonedFromId(sourceId, clone.FormId, ""));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(_run.Big.Folder("demo"), "media", "0000000000000000000000000042.jpg")), resources.GetMediaBytes("0000000000000000000000000042.jpg", "M"));
+            Assert.Null(resources.GetMediaBytes("0000000000000000000000000043.jpg", "M"));
+
+            string sealedText = resources.SerializeObject(new Dictionary<string, string> { { "Town", "London" } }, true, true);
+            Assert.Equal("London", ((JObject)resources.DeserializeToObject(sealedText, true, true))["Town"].ToString());
+            Assert.Null(resources.DeserializeToObject(sealedText, true, false));
+
+            resources.WriteLog(new LogEventArgs { LogText = "from a connector", EntryType = EntryType.Event });
+            Assert.Contains(log, l => l.EndsWith("from a connector"));
         }
     }
 }
