@@ -343,13 +343,13 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                         // endpoint sends the mail with a subject only.
                         if (_endPointMethodUrl.ToUpper() == "SURVEILLANCELOG")
                         {
-                            msg.SetBody(("Your Form " + frm.FormProperties[((int)KnownAssignmentProperties.FormTypeName)].PropertyValue.ToString()) + " contains an invalid CoG reference number : " + frm.ExportableFields[0].TextValueFormatted);
+                            msg.SetBody(("Your Form " + frm.GetFormProperty(FormProperty.FormName)) + " contains an invalid CoG reference number : " + frm.ExportableFields[0].TextValueFormatted);
                         }
                         else if (_endPointMethodUrl.ToUpper() == "UPLOAD")
                         {
-                            msg.SetBody(("Your Form " + frm.FormProperties[((int)KnownAssignmentProperties.FormTypeName)].PropertyValue.ToString()) + " contains an invalid CoG reference number : " + frm.ExportableFields[0].TextValueFormatted);
+                            msg.SetBody(("Your Form " + frm.GetFormProperty(FormProperty.FormName)) + " contains an invalid CoG reference number : " + frm.ExportableFields[0].TextValueFormatted);
                         }
-                        string stbEmails = frm.FormProperties[(int)KnownAssignmentProperties.ExportUserEmailAddress].PropertyValue;
+                        string stbEmails = frm.GetFormProperty(FormProperty.UserEmail);
 
                         // The recipient is the e-mail address of the user who exported the form.
                         msg.AddRecipient(stbEmails);
@@ -374,7 +374,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
         /// </summary>
         protected override void GetFileNameCollectionTypeDerived(ref ExportConnectorHelperBase.FileAttachmentsCateogories intSelection)
         {
-            intSelection = ExportConnectorHelperBase.FileAttachmentsCateogories.NormalAttachments;
+            intSelection = ExportConnectorHelperBase.FileAttachmentsCateogories.OnlyEmailedFileNames;
         }
 
         /// <summary>
@@ -399,7 +399,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 objConfig.EndPointUrl = _endPointBaseAddress;
                 // The export user's name goes into the config so the service can attribute the
                 // upload.
-                objConfig.User = frm.FormProperties[(int)KnownAssignmentProperties.ExportUserName].PropertyValue;
+                objConfig.User = frm.GetFormProperty(FormProperty.User);
 
                 // The comparison is case-insensitive, but the value must match the whole name
                 // exactly, not a URL path like the template default.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using AfisServices;
+using Priveno.Net.Fp.Tests;
 using Xunit;
 
 namespace Priveno.Net.Fp.Exporter.AFISConnector.Tests

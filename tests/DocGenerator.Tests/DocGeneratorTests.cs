@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Aspose.Words;
 using Aspose.Words.Replacing;
 using DocumentFormat.OpenXml.Packaging;
+using Priveno.Net.Fp.Tests;
 using Xunit;
 using A = DocumentFormat.OpenXml.Drawing;
 using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;

@@ -71,10 +71,10 @@ namespace Exporter.Tests
     }
 
     /// <summary>
-    /// One run of the exporter, as the program starts it, against the BIG stand-in: two system
-    /// keys, the sample form for each connector's assignment, a form whose assignment names a connector
-    /// that is not installed, an orphan connector record and a stale template. The run ends once the
-    /// unmatched form has come back for a second attempt.
+    /// One run of the exporter, as the program starts it, against the BIG stand-in (and the Quvo
+    /// stand-in for QualaTo): two system keys, the sample form for each connector's assignment, a
+    /// form whose assignment names a connector that is not installed, an orphan connector record and
+    /// a stale template. The run ends once the unmatched form has come back for a second attempt.
     /// </summary>
     public class ExporterRun : IDisposable
     {
@@ -90,6 +90,11 @@ namespace Exporter.Tests
             FpExportConnectorAssignment missing = new FpExportConnectorAssignment(9, 0, "MissingConnector", "Missing export", 1, true);
             missing.ExportConnectorRegistration = new FpExportConnectorRegistration("MissingConnector", "Not installed", "MissingConnector.dll", ConnectorType.Export);
             config.ConnectorAssignmentExports.Add(missing);
+            Directory.CreateDirectory(Path.Combine(Big.Root, "quvo"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "quvo-data", "jobs.txt"), Path.Combine(Big.Root, "quvo", "jobs.txt"));
+            Quvo = new QuvoService.QuvoServer(0, Path.Combine(Big.Root, "quvo"));
+            Quvo.Start();
+            config.ConnectorAssignmentExports.Single(a => a.Title == "QualaTo export").Settings.Single(s => s.SettingName == "WebServiceBaseAddress").SettingValue = Quvo.BaseAddress;
             File.WriteAllText(Path.Combine(demo, "server-config.json"), JsonConvert.SerializeObject(config));
             Big.Write("inbox/03-missing.json", new BigServer.FormRequest { Assignment = "Missing export", FormName = "Visit", Fields = { { "Name", "Nobody" } } });
             Big.Write("registrations.json", new[] { new BigServer.ConnectorRecord { Registration = new DtoConnectorRegistration { ConnectorName = "RetiredConnector", ConnectorGuidString = Guid.NewGuid().ToString() } } });
@@ -106,7 +111,7 @@ namespace Exporter.Tests
             Manager.RaiseLogEntryEvent += (sender, e) => { lock (Log) { Log.Add(e.LogItem.LogText); } };
             Manager.Start();
 
-            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 8, 120);
+            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 10, 150);
             Manager.Stop();
             WaitFor(() => Manager.IsStopped, 90);
         }
@@ -115,6 +120,8 @@ namespace Exporter.Tests
 
         public FpExportManager Manager { get; }
 
+        public QuvoService.QuvoServer Quvo { get; }
+
         public List<string> Log { get; } = new List<string>();
 
         public List<BigServer.OutcomeRecord> Outcomes => File.Exists(Path.Combine(Big.Folder("demo"), "outcomes.json"))
@@ -122,6 +129,7 @@ namespace Exporter.Tests
 
         public void Dispose()
         {
+            Quvo.Stop();
             Big.Dispose();
         }
 

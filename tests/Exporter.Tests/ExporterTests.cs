@@ -25,7 +25,7 @@ namespace Exporter.Tests
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'demo'."));
             Assert.Contains(_run.Log, l => l.StartsWith("Created export process") && l.EndsWith("for 'second'."));
             Assert.Contains("All export processes stopped.", _run.Log);
-            Assert.Equal(5, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
+            Assert.Equal(6, _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json", "second").Count);
         }
 
         [Fact]
@@ -33,7 +33,7 @@ namespace Exporter.Tests
         {
             List<BigServer.ConnectorRecord> records = _run.Big.Read<List<BigServer.ConnectorRecord>>("registrations.json");
 
-            Assert.Equal(new[] { "AFISConnector", "DocBookendConnector", "DocConnector", "ExampleConnector", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
+            Assert.Equal(new[] { "AFISConnector", "DocBookendConnector", "DocConnector", "ExampleConnector", "QualaTo", "TaskingConnector" }, records.Select(r => r.Registration.ConnectorName).OrderBy(n => n));
             Assert.All(records, r => Assert.False(r.IsOld));
             DtoConnectorRegistration example = records.Single(r => r.Registration.ConnectorName == "ExampleConnector").Registration;
             Assert.Equal("ExampleConnector.dll", example.ConnectorDllName);
@@ -98,6 +98,16 @@ namespace Exporter.Tests
             Assert.Equal("Processed", outcome.Status);
             Assert.Contains("licence", outcome.LogText);
             Assert.DoesNotContain(_run.Outcomes, o => o.LogText.Contains("Template") || o.LogText.Contains("Form not passed"));
+        }
+
+        [Fact]
+        public void QualaToSendsAKnownJobToQuvoAndBigRecordsBothOutcomes()
+        {
+            List<BigServer.OutcomeRecord> outcomes = _run.Outcomes.Where(o => o.Assignment == "QualaTo export").ToList();
+
+            Assert.Equal(new[] { "OK", "Invalid Job Number : 4242" }, outcomes.Select(o => o.LogText));
+            Assert.All(outcomes, o => Assert.Equal("Processed", o.Status));
+            Assert.Equal("1001", Assert.Single(_run.Quvo.Uploads).Member("JobID"));
         }
 
         [Fact]

@@ -6,6 +6,8 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Priveno.Net.Fp.Exporter.QualaTo.TelbefenService;
 using Priveno.Net.Fp.Exporter.QualaTo.Model;
+using Job = Priveno.Net.Fp.Exporter.QualaTo.TelbefenService.Job;
+using Operative = Priveno.Net.Fp.Exporter.QualaTo.TelbefenService.Operative;
 
 namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
 {

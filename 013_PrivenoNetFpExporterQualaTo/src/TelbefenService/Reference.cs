@@ -834,4 +834,177 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.TelbefenService {
             }
         }
     }
+
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="Vehicle", Namespace="http://schemas.datacontract.org/2004/07/QuvoWCFService.Model")]
+    public class Vehicle : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private bool claimantField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string colourField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private bool insuredField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string makeField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string modelField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string notesField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private bool ownerField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string transmissionField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string vRNField;
+
+        [System.ComponentModel.Browsable(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool Claimant {
+            get {
+                return this.claimantField;
+            }
+            set {
+                if ((this.claimantField.Equals(value) != true)) {
+                    this.claimantField = value;
+                    this.RaisePropertyChanged("Claimant");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Colour {
+            get {
+                return this.colourField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.colourField, value) != true)) {
+                    this.colourField = value;
+                    this.RaisePropertyChanged("Colour");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool Insured {
+            get {
+                return this.insuredField;
+            }
+            set {
+                if ((this.insuredField.Equals(value) != true)) {
+                    this.insuredField = value;
+                    this.RaisePropertyChanged("Insured");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Make {
+            get {
+                return this.makeField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.makeField, value) != true)) {
+                    this.makeField = value;
+                    this.RaisePropertyChanged("Make");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Model {
+            get {
+                return this.modelField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.modelField, value) != true)) {
+                    this.modelField = value;
+                    this.RaisePropertyChanged("Model");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Notes {
+            get {
+                return this.notesField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.notesField, value) != true)) {
+                    this.notesField = value;
+                    this.RaisePropertyChanged("Notes");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool Owner {
+            get {
+                return this.ownerField;
+            }
+            set {
+                if ((this.ownerField.Equals(value) != true)) {
+                    this.ownerField = value;
+                    this.RaisePropertyChanged("Owner");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Transmission {
+            get {
+                return this.transmissionField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.transmissionField, value) != true)) {
+                    this.transmissionField = value;
+                    this.RaisePropertyChanged("Transmission");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string VRN {
+            get {
+                return this.vRNField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.vRNField, value) != true)) {
+                    this.vRNField = value;
+                    this.RaisePropertyChanged("VRN");
+                }
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
 }

@@ -1,25 +1,32 @@
 using System;
 using System.Collections.Generic;
 
-namespace Priveno.Net.Fp.Exporter.DocGeneration.Tests
+namespace Priveno.Net.Fp.Tests
 {
     /// <summary>
-    /// The exporter's resources as far as document filling may reach them: only the log is kept;
-    /// every other call is counted and refused, so a test can tell that nothing was asked for.
+    /// The exporter's resources as far as a connector or document filling uses them in a test:
+    /// media bytes by file name and the log. Every other call is counted and refused, so a test can
+    /// tell that nothing else was asked for.
     /// </summary>
     public class TestExportResources : IFpExportResources
     {
+        public readonly Dictionary<string, byte[]> Media = new Dictionary<string, byte[]>();
         public readonly List<LogEventArgs> Log = new List<LogEventArgs>();
         public int Calls;
 
         public IFpExportConfig ExportConfig => null;
-        public string systemKey { get; set; } = "DOC-TEST";
+        public string systemKey { get; set; } = "TEST";
 
-        public void WriteLog(LogEventArgs e) => Log.Add(e);
+        public byte[] GetMediaBytes(string filename, string size) => Media.ContainsKey(filename) ? Media[filename] : Refuse<byte[]>();
+
+        public void WriteLog(LogEventArgs e)
+        {
+            lock (Log) Log.Add(e);
+        }
+
         public void WriteLog(string strMessage, EntryType entryType, string strLocation, decimal formId, string flag) =>
-            Log.Add(new LogEventArgs { LogText = strMessage, EntryType = entryType, Location = strLocation, FormId = formId });
+            WriteLog(new LogEventArgs { LogText = strMessage, EntryType = entryType, Location = strLocation, FormId = formId });
 
-        public byte[] GetMediaBytes(string filename, string size) => Refuse<byte[]>();
         public byte[] DecryptBytes(byte[] encryptedBytes, string base64Key) => Refuse<byte[]>();
         public string GetRawContainerString(decimal containerId) => Refuse<string>();
         public IFpExportForm GetForm(decimal formId, string altFormName) => Refuse<IFpExportForm>();
