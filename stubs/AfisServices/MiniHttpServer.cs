@@ -1,4 +1,4 @@
-// Stand-in helper: a minimal HTTP/1.1 server on 127.0.0.1 (TcpListener) shared by the AFIS matcher and Pentip stand-ins.
+// Stand-in helper: a minimal HTTP/1.1 server on 127.0.0.1 (TcpListener) shared by the AFIS matcher, Pentip and Quvo stand-ins.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 
 namespace AfisServices
 {
@@ -43,6 +44,24 @@ namespace AfisServices
     /// </summary>
     public abstract class MiniHttpServer
     {
+        protected static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+
+        /// <summary>
+        /// A SOAP 1.1 envelope around the content, as the SOAP stand-ins answer.
+        /// </summary>
+        protected static HttpReply Envelope(int status, string reason, XElement content, string note)
+        {
+            var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", content));
+            return new HttpReply(status, reason, "text/xml; charset=utf-8", envelope.ToString(SaveOptions.DisableFormatting), note);
+        }
+
+        protected static HttpReply Fault(string message)
+        {
+            return Envelope(500, "Internal Server Error", new XElement(Soap + "Fault",
+                new XElement("faultcode", "s:Client"),
+                new XElement("faultstring", new XAttribute(XNamespace.Xml + "lang", "en-US"), message)), "fault: " + message);
+        }
+
         private TcpListener _listener;
         private readonly List<TcpClient> _clients = new List<TcpClient>();
 

@@ -27,7 +27,6 @@ namespace AfisServices
     {
         public const string ServiceHost = "records-service.example";
         public const string ServicePath = "/PentipService.svc";
-        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Service = "http://tempuri.org/";
         private static readonly XNamespace Model = "http://schemas.datacontract.org/2004/07/WCFPentip.PrivenoPentipWS.Model";
         private static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
@@ -122,19 +121,6 @@ namespace AfisServices
         {
             if (_dataFile == null) return;
             new XElement("People", new XAttribute(XNamespace.Xmlns + "a", Model), new XAttribute(XNamespace.Xmlns + "i", Xsi), _people.Values.Select(p => new XElement("Person", p))).Save(_dataFile);
-        }
-
-        private static HttpReply Fault(string message)
-        {
-            return Envelope(500, "Internal Server Error", new XElement(Soap + "Fault",
-                new XElement("faultcode", "s:Client"),
-                new XElement("faultstring", new XAttribute(XNamespace.Xml + "lang", "en-US"), message)), "fault: " + message);
-        }
-
-        private static HttpReply Envelope(int status, string reason, XElement content, string note)
-        {
-            var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", content));
-            return new HttpReply(status, reason, "text/xml; charset=utf-8", envelope.ToString(SaveOptions.DisableFormatting), note);
         }
     }
 }

@@ -37,7 +37,6 @@ namespace QuvoService
     {
         public const string ServicePath = "/QuvoService.svc";
         public const string UploadAction = "http://tempuri.org/IQuvoService/UploadQuvoDocument";
-        public static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         public static readonly XNamespace Service = "http://tempuri.org/";
         public static readonly XNamespace Model = "http://schemas.datacontract.org/2004/07/QuvoWCFService.Model";
         public static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
@@ -90,7 +89,7 @@ namespace QuvoService
 
             string action = (request.Header("SOAPAction") ?? "").Trim('"');
             if (action != UploadAction)
-                return Fault("s:Client", "The action '" + action + "' is not supported by this service");
+                return Fault("The action '" + action + "' is not supported by this service");
 
             XElement job;
             try
@@ -100,14 +99,14 @@ namespace QuvoService
             }
             catch (Exception e)
             {
-                return Fault("s:Client", "Unreadable UploadQuvoDocument request: " + e.Message);
+                return Fault("Unreadable UploadQuvoDocument request: " + e.Message);
             }
-            if (job == null) return Fault("s:Client", "UploadQuvoDocument without a jobDTO");
+            if (job == null) return Fault("UploadQuvoDocument without a jobDTO");
 
             var upload = new QuvoUpload { Job = new XElement(job) };
             string jobNumber = upload.Member("JobID");
             if (!int.TryParse(jobNumber, out int jobId) || !KnownJobs().Contains(jobId))
-                return Fault("s:Client", "Invalid job number: " + (jobNumber ?? "(none)"));
+                return Fault("Invalid job number: " + (jobNumber ?? "(none)"));
 
             byte[] pdf, word;
             try
@@ -117,7 +116,7 @@ namespace QuvoService
             }
             catch (FormatException)
             {
-                return Fault("s:Client", "Job " + jobId + ": Document or WordDocument is not Base64");
+                return Fault("Job " + jobId + ": Document or WordDocument is not Base64");
             }
 
             lock (_lock)
@@ -149,19 +148,6 @@ namespace QuvoService
         private static byte[] Bytes(string base64)
         {
             return string.IsNullOrEmpty(base64) ? null : Convert.FromBase64String(base64);
-        }
-
-        private static HttpReply Fault(string code, string message)
-        {
-            return Envelope(500, "Internal Server Error", new XElement(Soap + "Fault",
-                new XElement("faultcode", code),
-                new XElement("faultstring", new XAttribute(XNamespace.Xml + "lang", "en-US"), message)), "fault: " + message);
-        }
-
-        private static HttpReply Envelope(int status, string reason, XElement content, string note)
-        {
-            var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", content));
-            return new HttpReply(status, reason, "text/xml; charset=utf-8", envelope.ToString(SaveOptions.DisableFormatting), note);
         }
     }
 }
