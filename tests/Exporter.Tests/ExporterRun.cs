@@ -97,6 +97,7 @@ namespace Exporter.Tests
             config.ConnectorAssignmentExports.Single(a => a.Title == "QualaTo export").Settings.Single(s => s.SettingName == "WebServiceBaseAddress").SettingValue = Quvo.BaseAddress;
             File.WriteAllText(Path.Combine(demo, "server-config.json"), JsonConvert.SerializeObject(config));
             Big.Write("inbox/03-missing.json", new BigServer.FormRequest { Assignment = "Missing export", FormName = "Visit", Fields = { { "Name", "Nobody" } } });
+            SubForm = QueueSubFormOfAVisit();
             Big.Write("registrations.json", new[] { new BigServer.ConnectorRecord { Registration = new DtoConnectorRegistration { ConnectorName = "RetiredConnector", ConnectorGuidString = Guid.NewGuid().ToString() } } });
 
             Directory.CreateDirectory(Big.Folder("second"));
@@ -111,7 +112,7 @@ namespace Exporter.Tests
             Manager.RaiseLogEntryEvent += (sender, e) => { lock (Log) { Log.Add(e.LogItem.LogText); } };
             Manager.Start();
 
-            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 10, 150);
+            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 11, 150);
             Manager.Stop();
             WaitFor(() => Manager.IsStopped, 90);
         }
@@ -122,6 +123,13 @@ namespace Exporter.Tests
 
         public QuvoService.QuvoServer Quvo { get; }
 
+        /// <summary>
+        /// The sub-form of a visit, queued on its own for the Example assignment.
+        /// </summary>
+        public IFpForm SubForm { get; }
+
+        public decimal SubFormContainerId { get; private set; }
+
         public List<string> Log { get; } = new List<string>();
 
         public List<BigServer.OutcomeRecord> Outcomes => File.Exists(Path.Combine(Big.Folder("demo"), "outcomes.json"))
@@ -131,6 +139,25 @@ namespace Exporter.Tests
         {
             Quvo.Stop();
             Big.Dispose();
+        }
+
+        private IFpForm QueueSubFormOfAVisit()
+        {
+            FpCryptoCompClient256 cc = new FpCryptoCompClient256();
+            FpDateTimeProvider dtp = new FpDateTimeProvider();
+            FpIdServer.Initialize(dtp, 7);
+            ApiNewTaskDetails calls = new ApiNewTaskDetails { TaskName = "Call", TaskDescription = "A call", Fields = new List<ApiField> { new ApiField { DictName = "Call.Caller", FieldName = "Caller", Prompt = "Caller", Text = "Ada" } } };
+            ApiNewTaskDetails visit = new ApiNewTaskDetails { TaskName = "Visit", TaskDescription = "A visit", Fields = new List<ApiField> { new ApiField { Type = "SubForm", DictName = "Visit.Calls", FieldName = "Calls", SubTask = calls } } };
+            IFpForm form = new FpFormBuilder().CreateSimpleForm(visit, FpIdServer.GetDecimalId(1), FormState.Completed, "user", "user", "user@demo.example", dtp, cc, "device", 0, 0, 0);
+            FpContainer container = new FpContainer(cc, dtp, null);
+            container.ContentId = Math.Truncate(form.FormId);
+            container.SetContent(form);
+            Directory.CreateDirectory(Path.Combine(Big.Folder("demo"), "containers"));
+            File.WriteAllText(Path.Combine(Big.Folder("demo"), "containers", container.ContentId + ".txt"), container.SerializeToString(cc, true));
+            IFpForm subForm = form.Fields.Single().SubForms.Single();
+            SubFormContainerId = container.ContentId;
+            Big.Write("queue.json", new[] { new DtoQueueItem { ItemId = FpIdServer.GetDecimalId(1), ContainerId = container.ContentId, ParentFormId = form.FormId, FormId = subForm.FormId, OperationName = "Example export" } });
+            return subForm;
         }
 
         private static void WaitFor(Func<bool> condition, int seconds)

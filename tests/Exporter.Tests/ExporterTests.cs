@@ -51,13 +51,24 @@ namespace Exporter.Tests
         [Fact]
         public void ExportsAQueuedFormThroughItsAssignmentsConnectorAndReportsTheOutcome()
         {
-            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.Assignment == "Example export");
+            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.Assignment == "Example export" && o.ContainerId != _run.SubFormContainerId);
             string file = Path.Combine(_run.Big.Root, "exports", "example", _run.Big.ReadContainerForm(outcome.ContainerId).FormId + ".txt");
 
             Assert.Equal("Processed", outcome.Status);
             Assert.Equal("OK", outcome.LogText);
             Assert.Contains("Content of form Visit", File.ReadAllText(file));
             Assert.Contains("Name: Ada Lovelace\r\n", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void ExportsAQueuedSubFormOnItsOwn()
+        {
+            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.ContainerId == _run.SubFormContainerId);
+            string file = Path.Combine(_run.Big.Root, "exports", "example", _run.SubForm.FormId + ".txt");
+
+            Assert.Equal("OK", outcome.LogText);
+            Assert.Contains("Content of form Call", File.ReadAllText(file));
+            Assert.Contains("Caller: Ada\r\n", File.ReadAllText(file));
         }
 
         [Fact]
