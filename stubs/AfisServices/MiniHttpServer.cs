@@ -45,6 +45,16 @@ namespace AfisServices
     public abstract class MiniHttpServer
     {
         protected static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+        public static readonly XNamespace Service = "http://tempuri.org/";
+        public static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
+
+        /// <summary>
+        /// The text of a data-contract member, or null when it is missing or nil.
+        /// </summary>
+        public static string ValueOf(XElement member)
+        {
+            return member == null || (bool?)member.Attribute(Xsi + "nil") == true ? null : member.Value;
+        }
 
         /// <summary>
         /// A SOAP 1.1 envelope around the content, as the SOAP stand-ins answer.

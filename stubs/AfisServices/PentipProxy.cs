@@ -27,9 +27,7 @@ namespace AfisServices
     {
         public const string ServiceHost = "records-service.example";
         public const string ServicePath = "/PentipService.svc";
-        private static readonly XNamespace Service = "http://tempuri.org/";
         private static readonly XNamespace Model = "http://schemas.datacontract.org/2004/07/WCFPentip.PrivenoPentipWS.Model";
-        private static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
         private const string ActionPrefix = "http://tempuri.org/IPentipService/";
 
         // PersonId -> the PersonDTO's members, in the order the data contract writes them.
@@ -113,8 +111,7 @@ namespace AfisServices
 
         private static string Member(XElement[] members, string name)
         {
-            var member = members.FirstOrDefault(e => e.Name == Model + name);
-            return member == null || (bool?)member.Attribute(Xsi + "nil") == true ? null : member.Value;
+            return ValueOf(members.FirstOrDefault(e => e.Name == Model + name));
         }
 
         private void Save()

@@ -176,19 +176,19 @@ namespace BigServer
                 case "PUT Tasks/Put":
                     return StoreTask(folder, Body<DtoTaskQueueItem>(request));
                 case "PUT ExportConnectors/MarkExportConnectorsAsOld":
-                    List<ConnectorRecord> marked = Read<List<ConnectorRecord>>(folder, "registrations.json") ?? new List<ConnectorRecord>();
+                    List<ConnectorRecord> marked = ReadList<ConnectorRecord>(folder, "registrations.json");
                     marked.ForEach(r => r.IsOld = true);
                     Write(folder, "registrations.json", marked);
                     return marked.Count + " connectors marked old";
                 case "PUT ExportConnectors/RegisterExportConnector":
                     DtoConnectorRegistration registration = Body<DtoConnectorRegistration>(request);
-                    List<ConnectorRecord> records = Read<List<ConnectorRecord>>(folder, "registrations.json") ?? new List<ConnectorRecord>();
+                    List<ConnectorRecord> records = ReadList<ConnectorRecord>(folder, "registrations.json");
                     records.RemoveAll(r => r.Registration.ConnectorGuidString == registration.ConnectorGuidString);
                     records.Add(new ConnectorRecord { Registration = registration, IsOld = false });
                     Write(folder, "registrations.json", records);
                     return "registered " + registration.ConnectorName + " from " + registration.ConnectorDllName;
                 case "PUT ExportConnectors/DeleteOrphanConnectorRecords":
-                    List<ConnectorRecord> kept = Read<List<ConnectorRecord>>(folder, "registrations.json") ?? new List<ConnectorRecord>();
+                    List<ConnectorRecord> kept = ReadList<ConnectorRecord>(folder, "registrations.json");
                     int orphans = kept.RemoveAll(r => r.IsOld);
                     Write(folder, "registrations.json", kept);
                     return orphans + " orphan connectors deleted";
@@ -204,7 +204,7 @@ namespace BigServer
         private string HandOutQueueItems(string folder, string processId, out object reply)
         {
             new FormInbox(folder, _cc).QueueAll(Log);
-            List<DtoQueueItem> queue = Read<List<DtoQueueItem>>(folder, "queue.json") ?? new List<DtoQueueItem>();
+            List<DtoQueueItem> queue = ReadList<DtoQueueItem>(folder, "queue.json");
             List<DtoQueueItem> handed = queue.Where(q => q.Status == (int)ExportStatus.Unexported || q.Status == (int)ExportStatus.AwaitingRetry).ToList();
             foreach (DtoQueueItem item in handed)
             {
@@ -219,8 +219,8 @@ namespace BigServer
 
         private string RecordOutcomes(string folder, string processId, List<DtoQueueItem> outcomes)
         {
-            List<DtoQueueItem> queue = Read<List<DtoQueueItem>>(folder, "queue.json") ?? new List<DtoQueueItem>();
-            List<OutcomeRecord> log = Read<List<OutcomeRecord>>(folder, "outcomes.json") ?? new List<OutcomeRecord>();
+            List<DtoQueueItem> queue = ReadList<DtoQueueItem>(folder, "queue.json");
+            List<OutcomeRecord> log = ReadList<OutcomeRecord>(folder, "outcomes.json");
             foreach (DtoQueueItem outcome in outcomes)
             {
                 DtoQueueItem item = queue.FirstOrDefault(q => q.ItemId == outcome.ItemId && q.ProcessId == processId);
@@ -240,7 +240,7 @@ namespace BigServer
 
         private string Weed(string folder, string processId)
         {
-            List<DtoQueueItem> queue = Read<List<DtoQueueItem>>(folder, "queue.json") ?? new List<DtoQueueItem>();
+            List<DtoQueueItem> queue = ReadList<DtoQueueItem>(folder, "queue.json");
             int weeded = queue.RemoveAll(q => q.ProcessId == processId && q.Status == (int)ExportStatus.Processed);
             Write(folder, "queue.json", queue);
             return weeded + " processed items weeded";
@@ -254,7 +254,7 @@ namespace BigServer
             string id = Math.Truncate(task.ContainerId).ToString();
             Directory.CreateDirectory(Path.Combine(folder, "containers"));
             File.WriteAllText(Path.Combine(folder, "containers", id + ".txt"), task.Container);
-            List<DtoTaskQueueItem> tasks = Read<List<DtoTaskQueueItem>>(folder, "tasks.json") ?? new List<DtoTaskQueueItem>();
+            List<DtoTaskQueueItem> tasks = ReadList<DtoTaskQueueItem>(folder, "tasks.json");
             task.Container = null;
             tasks.Add(task);
             Write(folder, "tasks.json", tasks);
@@ -336,6 +336,11 @@ namespace BigServer
         {
             string path = Path.Combine(folder, file);
             return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) : default(T);
+        }
+
+        internal static List<T> ReadList<T>(string folder, string file)
+        {
+            return Read<List<T>>(folder, file) ?? new List<T>();
         }
 
         internal static void Write(string folder, string file, object value)

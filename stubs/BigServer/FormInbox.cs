@@ -72,7 +72,7 @@ namespace BigServer
             Directory.CreateDirectory(Path.Combine(_folder, "containers"));
             File.WriteAllText(Path.Combine(_folder, "containers", container.ContentId + ".txt"), container.SerializeToString(_cc, true));
 
-            List<DtoQueueItem> queue = BigServer.Read<List<DtoQueueItem>>(_folder, "queue.json") ?? new List<DtoQueueItem>();
+            List<DtoQueueItem> queue = BigServer.ReadList<DtoQueueItem>(_folder, "queue.json");
             queue.Add(new DtoQueueItem
             {
                 ItemId = FpIdServer.GetDecimalId(1),

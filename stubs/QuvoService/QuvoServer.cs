@@ -20,8 +20,7 @@ namespace QuvoService
         /// <summary>The text of one of the Job's members, or null when it is missing or nil.</summary>
         public string Member(string name)
         {
-            var member = Job.Element(QuvoServer.Model + name);
-            return member == null || (bool?)member.Attribute(QuvoServer.Xsi + "nil") == true ? null : member.Value;
+            return QuvoServer.ValueOf(Job.Element(QuvoServer.Model + name));
         }
     }
 
@@ -37,9 +36,7 @@ namespace QuvoService
     {
         public const string ServicePath = "/QuvoService.svc";
         public const string UploadAction = "http://tempuri.org/IQuvoService/UploadQuvoDocument";
-        public static readonly XNamespace Service = "http://tempuri.org/";
         public static readonly XNamespace Model = "http://schemas.datacontract.org/2004/07/QuvoWCFService.Model";
-        public static readonly XNamespace Xsi = "http://www.w3.org/2001/XMLSchema-instance";
 
         private readonly string _uploads;
         private readonly string _documents;
