@@ -153,15 +153,15 @@ namespace Priveno.Net.Fp
 		}
 
 		/// <summary>
-		/// The key-taking overloads without the compression flag neither compress nor decompress.
+		/// The key-taking overloads without the compression flag compress and decompress, as FpUserClient does.
 		/// </summary>
-		public static string SerializeToString<T>(this T source, IFpCryptoCompClientProvider cryptoComp, byte[] key) => SerializeToString(source, cryptoComp, key, false);
+		public static string SerializeToString<T>(this T source, IFpCryptoCompClientProvider cryptoComp, byte[] key) => SerializeToString(source, cryptoComp, key, true);
 
-		public static Stream SerializeToStream<T>(this T source, Stream stream, IFpCryptoCompClientProvider cryptoComp, byte[] key) => SerializeToStream(source, stream, cryptoComp, key, false);
+		public static Stream SerializeToStream<T>(this T source, Stream stream, IFpCryptoCompClientProvider cryptoComp, byte[] key) => SerializeToStream(source, stream, cryptoComp, key, true);
 
-		public static T Deserialize<T>(this string str, IFpCryptoCompClientProvider cryptoComp, byte[] key) => Deserialize<T>(str, cryptoComp, key, false);
+		public static T Deserialize<T>(this string str, IFpCryptoCompClientProvider cryptoComp, byte[] key) => Deserialize<T>(str, cryptoComp, key, true);
 
-		public static T Deserialize<T>(this Stream stream, IFpCryptoCompClientProvider cryptoComp, byte[] key) => Deserialize<T>(stream, cryptoComp, key, false);
+		public static T Deserialize<T>(this Stream stream, IFpCryptoCompClientProvider cryptoComp, byte[] key) => Deserialize<T>(stream, cryptoComp, key, true);
 
 		public static Stream SerializeToStream<T>(this T source, Stream stream)
 		{

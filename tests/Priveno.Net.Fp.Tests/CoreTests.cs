@@ -44,6 +44,26 @@ namespace Priveno.Net.Fp.Tests
         }
     }
 
+    public class UserKeyRingTests
+    {
+        [Fact]
+        public void WhatTheServerSealsTheClientMadeFromItsProfileReadsBack()
+        {
+            var cc = new FpCryptoComp256();
+            var dtp = new FpDateTimeProvider();
+            var server = new FpUserServer(dtp, cc, "secret".StringToByte(), "device-0001".StringToByte()) { LoginName = "user" };
+            server.AddSymmetricKey();
+            string sealedList = server.EncryptObjectToString(new List<string> { "one", "two" });
+
+            byte[] profile = server.MakeEncryptedUserClient(false);
+            string json = cc.DecompressString(cc.DecryptBytes(profile, cc.MakeUserProfileKey("user", "secret".StringToByte(), "device-0001".StringToByte(), 1000)));
+            var client = json.Deserialize<FpUserClient>();
+            client.PostDeserializeInitialize(dtp, cc, "secret".StringToByte(), "device-0001".StringToByte());
+
+            Assert.Equal(new[] { "one", "two" }, client.DecryptStringToObject<List<string>>(sealedList));
+        }
+    }
+
     public class CipherDataTests
     {
         private class ShiftedClock : IFpDateTimeProvider
