@@ -1031,7 +1031,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
 
                         try
                         {
-                            if (_sendToUser) _msg.AddRecipient(frm.GetFormProperty(FormProperty.User));
+                            if (_sendToUser) _msg.AddRecipient(frm.GetFormProperty(FormProperty.UserEmail));
                         }
                         catch (Exception ex)
                         {
