@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
@@ -85,80 +83,22 @@ namespace Aspose.Words
             get { return new Range(this); }
         }
 
-        /// <summary>The sections of the source document are added after the last section of this one.</summary>
         public void AppendDocument(Document srcDoc, ImportFormatMode importFormatMode)
         {
-            W.Body body = BodyElement;
-            W.SectionProperties lastSection = body.Elements<W.SectionProperties>().LastOrDefault() ?? new W.SectionProperties();
-            if (lastSection.Parent != null)
-                lastSection.Remove();
-            // Every section but the last keeps its properties in its last paragraph.
-            W.Paragraph carrier = body.ChildElements.LastOrDefault(e => !(e is W.SectionProperties)) as W.Paragraph;
-            if (carrier == null || carrier.ParagraphProperties?.SectionProperties != null)
-                carrier = body.AppendChild(new W.Paragraph());
-            if (carrier.ParagraphProperties == null)
-                carrier.ParagraphProperties = new W.ParagraphProperties();
-            carrier.ParagraphProperties.SectionProperties = lastSection;
-
-            Importer importer = new Importer(srcDoc, this, importFormatMode);
-            OpenXmlPart srcPart = srcDoc.Package.MainDocumentPart;
-            foreach (OpenXmlElement element in srcDoc.BodyElement.ChildElements)
-                body.AppendChild(importer.Import(element.CloneNode(true), srcPart));
+            throw new NotSupportedException("This stand-in cannot append one document to another.");
         }
 
-        /// <summary>
-        /// Writes w:documentProtection into the settings, with the password hashed as ISO/IEC 29500
-        /// describes (SHA-512, random salt, 100000 rounds).
-        /// </summary>
         public void Protect(ProtectionType type, string password)
         {
-            MainDocumentPart main = Package.MainDocumentPart;
-            DocumentSettingsPart part = main.DocumentSettingsPart ?? main.AddNewPart<DocumentSettingsPart>();
-            if (part.Settings == null)
-                part.Settings = new W.Settings();
-            foreach (W.DocumentProtection old in part.Settings.Elements<W.DocumentProtection>().ToList())
-                old.Remove();
-            W.DocumentProtection protection = new W.DocumentProtection
-            {
-                Edit = W.DocumentProtectionValues.ReadOnly,
-                Enforcement = true
-            };
-            if (!string.IsNullOrEmpty(password))
-            {
-                const int spinCount = 100000;
-                byte[] salt = new byte[16];
-                using (RandomNumberGenerator random = RandomNumberGenerator.Create())
-                    random.GetBytes(salt);
-                using (SHA512 sha = SHA512.Create())
-                {
-                    byte[] hash = sha.ComputeHash(salt.Concat(Encoding.Unicode.GetBytes(password)).ToArray());
-                    for (int i = 0; i < spinCount; i++)
-                        hash = sha.ComputeHash(hash.Concat(BitConverter.GetBytes(i)).ToArray());
-                    protection.AlgorithmName = "SHA-512";
-                    protection.HashValue = Convert.ToBase64String(hash);
-                    protection.SaltValue = Convert.ToBase64String(salt);
-                    protection.SpinCount = spinCount;
-                }
-            }
-            part.Settings.AddChild(protection);
+            throw new NotSupportedException("This stand-in cannot protect a document.");
         }
 
-        /// <summary>Docx is written directly; Doc, Pdf and Tiff are handed to LibreOffice (and Ghostscript).</summary>
+        /// <summary>Docx only; the stand-in renders no other format.</summary>
         public void Save(string fileName, SaveFormat saveFormat)
         {
-            switch (saveFormat)
-            {
-                case SaveFormat.Docx:
-                    SaveDocx(fileName);
-                    break;
-                case SaveFormat.Doc:
-                case SaveFormat.Pdf:
-                case SaveFormat.Tiff:
-                    ExternalTools.Save(this, fileName, saveFormat);
-                    break;
-                default:
-                    throw new NotSupportedException("This stand-in cannot save as " + saveFormat + ".");
-            }
+            if (saveFormat != SaveFormat.Docx)
+                throw new NotSupportedException("This stand-in cannot save as " + saveFormat + ".");
+            SaveDocx(fileName);
         }
 
         internal override IEnumerable<Node> Children()
@@ -203,9 +143,9 @@ namespace Aspose.Words
         private static WordprocessingDocument Open(string fileName)
         {
             byte[] bytes = File.ReadAllBytes(fileName);
-            // Not a zip package: a binary .doc/.dot, which LibreOffice turns into a .docx first.
+            // Not a zip package: a binary .doc/.dot.
             if (bytes.Length < 2 || bytes[0] != 'P' || bytes[1] != 'K')
-                bytes = ExternalTools.ConvertToDocx(fileName);
+                throw new NotSupportedException("This stand-in reads .docx and .dotx only, not " + Path.GetFileName(fileName) + ".");
             MemoryStream stream = new MemoryStream();
             stream.Write(bytes, 0, bytes.Length);
             WordprocessingDocument package = WordprocessingDocument.Open(stream, true);

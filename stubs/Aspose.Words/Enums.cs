@@ -22,14 +22,9 @@ namespace Aspose.Words
         Text
     }
 
-    /// <summary>In the order of the OpenXml section types they map to (see PageSetup).</summary>
     public enum SectionStart
     {
-        Continuous,
-        NewColumn,
-        NewPage,
-        EvenPage,
-        OddPage
+        Continuous
     }
 
     public enum ImportFormatMode

@@ -33,7 +33,7 @@ namespace Aspose.Words
 
         public PageSetup PageSetup
         {
-            get { return new PageSetup(this); }
+            get { return new PageSetup(); }
         }
 
         public override CompositeNode ParentNode
@@ -70,14 +70,6 @@ namespace Aspose.Words
                 }
             }
             return _carrier == null ? blocks : new List<OpenXmlElement>();
-        }
-
-        internal W.SectionProperties Properties(bool create)
-        {
-            if (_carrier != null)
-                return _carrier.ParagraphProperties.SectionProperties;
-            W.SectionProperties last = Element.Elements<W.SectionProperties>().LastOrDefault();
-            return last != null || !create ? last : Element.AppendChild(new W.SectionProperties());
         }
     }
 
@@ -119,39 +111,6 @@ namespace Aspose.Words
 
     public class PageSetup
     {
-        // In the order of SectionStart.
-        private static readonly W.SectionMarkValues[] Marks =
-        {
-            W.SectionMarkValues.Continuous, W.SectionMarkValues.NextColumn, W.SectionMarkValues.NextPage,
-            W.SectionMarkValues.EvenPage, W.SectionMarkValues.OddPage
-        };
-
-        private readonly Section _section;
-
-        internal PageSetup(Section section)
-        {
-            _section = section;
-        }
-
-        /// <summary>Kept in w:sectPr/w:type; a section without one starts on a new page.</summary>
-        public SectionStart SectionStart
-        {
-            get
-            {
-                W.SectionType type = _section.Properties(false)?.GetFirstChild<W.SectionType>();
-                return type?.Val == null ? SectionStart.NewPage : (SectionStart)Array.IndexOf(Marks, type.Val.Value);
-            }
-            set
-            {
-                W.SectionProperties properties = _section.Properties(true);
-                W.SectionType type = properties.GetFirstChild<W.SectionType>();
-                if (type == null)
-                {
-                    type = new W.SectionType();
-                    properties.AddChild(type);
-                }
-                type.Val = Marks[(int)value];
-            }
-        }
+        public SectionStart SectionStart { get; set; }
     }
 }
