@@ -308,8 +308,8 @@ namespace Priveno.Net.Fp.Exporter
                         }
                         else
                         {
-                           // A missing container is reported as Failed, while a config or
-                           // connector mismatch further down is reported as Retry.
+                           // A missing container is reported as Fail, while a config or
+                           // connector mismatch further down is reported as Errored.
                            outcomes.Add(new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, "Could not extract form from Container", exportItem.ExportStateData));
                            WriteLog("Could not extract form from container", EntryType.Error, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                         }
@@ -402,7 +402,7 @@ namespace Priveno.Net.Fp.Exporter
             WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestionation", frmExp.FormId, "");
          }
 
-         // Every path that falls through to here returns Retry, keeping the attempt count and
+         // Every path that falls through to here returns Errored, keeping the attempt count and
          // state data from the queue item.
          return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Errored, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
       }
@@ -482,7 +482,7 @@ namespace Priveno.Net.Fp.Exporter
          else
          {
             // loadType is empty only when no assembly matched at all. In that case nothing is
-            // logged here, and only the returned Retry outcome carries the "not found" text.
+            // logged here, and only the returned Errored outcome carries the "not found" text.
             if (!string.IsNullOrEmpty(loadType))
                WriteLog("Null object obtained attempting to create instance of (" + loadType + ") " + objAssignment.ConnectorName + ". Problem with assembly code or config-mismatch?", EntryType.Error, "FpExport.LoadConnectorAndPerformExport", frm.FormId, "");
             return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Errored, exportItem.AttemptCount, exportItem.ProcessId, "Export connector " + objAssignment.ConnectorName + " not found.", exportItem.ExportStateData);

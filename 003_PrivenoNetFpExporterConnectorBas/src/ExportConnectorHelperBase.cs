@@ -842,7 +842,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
 
         /// <summary>
         /// Layout is OutputFolder\FormState\FormId[\FileNameSuffixAdded]. For example, FormId
-        /// 1042.7 in state FS_ISSUED with suffix "A" gives OutputFolder\FS_ISSUED\1042\A.
+        /// 1042.7 in state Issued with suffix "A" gives OutputFolder\Issued\1042\A.
         /// </summary>
         protected string GetSaveFolder(IFpExportForm frm, bool blnCreateFolderStructure)
         {

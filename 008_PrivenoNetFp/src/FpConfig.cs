@@ -326,7 +326,7 @@ namespace Priveno.Net.Fp {
                 if(_fieldTypeDefs == null) {
                     List<IFpFieldTypeDef> ftds = new List<IFpFieldTypeDef>();
                     ftds.Add(new FpFieldTypeDef("Address", 500, 60, 1, 255, false, false, false, new List<IFpSettingTemplate>() { new FpSettingTemplate(SettingType.Text, "ServerUrl", 100, "http://urlhere") }));
-                    // Each Choice template's default value appears in its own choice list. For
+                    // Each List template's default value appears in its own choice list. For
                     // example, MaxDaysAgo defaults to "50000", the last choice. Keep the default
                     // inside the list when editing choices.
                     ftds.Add(new FpFieldTypeDef("Date", 500, 0, 1, 255, false, false, false, new List<IFpSettingTemplate>() { new FpSettingTemplate(SettingType.List, "MaxDaysAgo", 5, "50000", "", new string[] { "0", "1", "2", "7", "30", "90", "365", "3650", "36500", "50000" }), new FpSettingTemplate(SettingType.List, "MaxDaysInFuture", 5, "50000", "", new string[] { "0", "1", "2", "7", "30", "90", "365", "3650", "36500", "50000" }), new FpSettingTemplate(SettingType.Date, "MinDate", 30, "", "Minimum valid date"), new FpSettingTemplate(SettingType.Date, "MaxDate", 30, "", "Maximum valud date") }));
@@ -348,7 +348,7 @@ namespace Priveno.Net.Fp {
                     ftds.Add(new FpFieldTypeDef("Location", 500, 250, 1, 10000, false, false, false));
                     ftds.Add(new FpFieldTypeDef("Text", 500, 0, 1, 255, true, false, false));
                     // MaxEditLength defaults to "1200", the first of its choices. MaxLineLength is
-                    // an Integer setting stored as the string "80".
+                    // a Numeric setting stored as the string "80".
                     ftds.Add(new FpFieldTypeDef("TextVersioned", 700, 600, 5000, 200000, true, false, false, new List<IFpSettingTemplate>() { new FpSettingTemplate(SettingType.Numeric, "MaxLineLength", 4, "80"), new FpSettingTemplate(SettingType.Text, "PreTypedDeclaration", 5000), new FpSettingTemplate(SettingType.List, "MaxEditLength", 6, "1200", "", new string[] { "1200", "12000", "120000" }) }));
                     ftds.Add(new FpFieldTypeDef("TextReadonly", 500, 0, 1, 255, true, false, false, null, true));
                     ftds.Add(new FpFieldTypeDef("Time", 500, 0, 1, 255, false, false, false));
@@ -370,7 +370,7 @@ namespace Priveno.Net.Fp {
                     List<IFpSettingTemplate> ts = new List<IFpSettingTemplate>();
                     ts.Add(new FpSettingTemplate(SettingType.List, "BackgroundLocationEnabled", 3, "No", "Whether to allow background user location tracking feature", new string[] { "Yes", "No" }));
                     ts.Add(new FpSettingTemplate(SettingType.List, "PushNotificationsEnabled", 3, "Yes", "Whether to allow the client to register for push notifications", new string[] { "Yes", "No" }));
-                    // Setting values are held as strings even for Integer settings. This default
+                    // Setting values are held as strings even for Numeric settings. This default
                     // is the text "7".
                     ts.Add(new FpSettingTemplate(SettingType.Numeric, "WeedingDays", 3, "7", "The number of days to wait before weeding sync-ed tasks", null));
                     _settingTemplates = ts;

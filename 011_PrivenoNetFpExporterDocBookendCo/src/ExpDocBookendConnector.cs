@@ -432,7 +432,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                 String details = e.GetDetails();
 
                 // Events flagged as exceptions are logged as Exception entries. All other events
-                // are logged with the Date entry type.
+                // are logged with the Event entry type.
                 EntryType entryType = e.IsException ? EntryType.Exception : EntryType.Event;
 
                 this.WriteLog(details, entryType, "EmailerClass", 0);
