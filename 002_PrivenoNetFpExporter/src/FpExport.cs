@@ -290,7 +290,15 @@ namespace Priveno.Net.Fp.Exporter
 
                            WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.Event, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
 
-                           IFpExportItem outcome = await ExportFormToADestination(exportItem, frmExp);
+                           IFpExportItem outcome;
+                           try
+                           {
+                              outcome = await ExportFormToADestination(exportItem, frmExp);
+                           }
+                           catch (Exception exItem)
+                           {
+                              outcome = new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Errored, exportItem.AttemptCount, exportItem.ProcessId, exItem.Message, exportItem.ExportStateData);
+                           }
 
                            if (outcome.OutcomeStatus == ExportOutcomeStatus.Success)
                            {
@@ -301,9 +309,9 @@ namespace Priveno.Net.Fp.Exporter
                               WriteLog(outcome.LogText, EntryType.Event, this.GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                            }
                            // Outcomes are collected for the whole batch and reported in one call
-                           // after the loop. An exception on any item skips that report for every
-                           // item in the batch, including ones that were already sent to a
-                           // connector.
+                           // after the loop. An exception from an item's export is recorded as an
+                           // Errored outcome for that item. Any other exception skips that report for
+                           // every item in the batch.
                            outcomes.Add(outcome);
                         }
                         else
@@ -366,6 +374,12 @@ namespace Priveno.Net.Fp.Exporter
                      if (exportItem.DestName == objAssignment.Title)
                      {
                         IFpExportForm frmToExport = GetTargetExportForm(frmExp, exportItem);
+                        if (frmToExport == null)
+                        {
+                           strMessage = "Export process could not find the form to export within the container's form.";
+                           WriteLog(strMessage, EntryType.Error, "FpExport.ExportFormToADestination", frmExp.FormId, "");
+                           return new FpExportItem(exportItem.ItemId, exportItem.ContainerId, exportItem.ParentFormId, exportItem.FormId, exportItem.DestName, ExportOutcomeStatus.Fail, exportItem.AttemptCount, exportItem.ProcessId, strMessage, exportItem.ExportStateData);
+                        }
                         IFpExportForm mainForm = null;
                         // mainForm stays null when the whole form is exported. When a sub-form is
                         // exported, the top-level form is passed to the connector as its parent.
@@ -419,7 +433,7 @@ namespace Priveno.Net.Fp.Exporter
       /// <summary>
       /// This is a depth-first search through the exportable fields' sub-forms at every nesting
       /// level, and the first match wins. It returns null when no form has the id.
-      /// GetTargetExportForm then passes that null on as the form to export.
+      /// ExportFormToADestination then records the item as Fail.
       /// </summary>
       private IFpExportForm FindSubForm(IFpExportForm mainForm, decimal subFormId)
       {

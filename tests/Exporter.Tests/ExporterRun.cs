@@ -73,7 +73,8 @@ namespace Exporter.Tests
     /// <summary>
     /// One run of the exporter, as the program starts it, against the BIG stand-in (and the Quvo
     /// stand-in for QualaTo): two system keys, the sample form for each connector's assignment, a
-    /// form whose assignment names a connector that is not installed, an orphan connector record and
+    /// form whose assignment names a connector that is not installed, a queued sub-form and one that
+    /// its container does not hold, an orphan connector record and
     /// a stale template. The run ends once the unmatched form has come back for a second attempt.
     /// </summary>
     public class ExporterRun : IDisposable
@@ -112,7 +113,7 @@ namespace Exporter.Tests
             Manager.RaiseLogEntryEvent += (sender, e) => { lock (Log) { Log.Add(e.LogItem.LogText); } };
             Manager.Start();
 
-            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 11, 150);
+            WaitFor(() => Outcomes.Count(o => o.Assignment == "Missing export") >= 2 && Outcomes.Count >= 12, 150);
             Manager.Stop();
             WaitFor(() => Manager.IsStopped, 90);
         }
@@ -156,7 +157,12 @@ namespace Exporter.Tests
             File.WriteAllText(Path.Combine(Big.Folder("demo"), "containers", container.ContentId + ".txt"), container.SerializeToString(cc, true));
             IFpForm subForm = form.Fields.Single().SubForms.Single();
             SubFormContainerId = container.ContentId;
-            Big.Write("queue.json", new[] { new DtoQueueItem { ItemId = FpIdServer.GetDecimalId(1), ContainerId = container.ContentId, ParentFormId = form.FormId, FormId = subForm.FormId, OperationName = "Example export" } });
+            // A second item names a sub-form that the container does not hold.
+            Big.Write("queue.json", new[]
+            {
+                new DtoQueueItem { ItemId = FpIdServer.GetDecimalId(1), ContainerId = container.ContentId, ParentFormId = form.FormId, FormId = subForm.FormId, OperationName = "Example export" },
+                new DtoQueueItem { ItemId = FpIdServer.GetDecimalId(1), ContainerId = container.ContentId, ParentFormId = form.FormId, FormId = FpIdServer.GetDecimalId(1), OperationName = "Example export" }
+            });
             return subForm;
         }
 

@@ -61,12 +61,13 @@ namespace Exporter.Tests
         }
 
         [Fact]
-        public void ExportsAQueuedSubFormOnItsOwn()
+        public void ExportsAQueuedSubFormOnItsOwnAndFailsOneItsContainerDoesNotHold()
         {
-            BigServer.OutcomeRecord outcome = _run.Outcomes.Single(o => o.ContainerId == _run.SubFormContainerId);
+            List<BigServer.OutcomeRecord> outcomes = _run.Outcomes.Where(o => o.ContainerId == _run.SubFormContainerId).ToList();
             string file = Path.Combine(_run.Big.Root, "exports", "example", _run.SubForm.FormId + ".txt");
 
-            Assert.Equal("OK", outcome.LogText);
+            Assert.Equal(new[] { "OK", "Export process could not find the form to export within the container's form." }, outcomes.Select(o => o.LogText));
+            Assert.All(outcomes, o => Assert.Equal("Processed", o.Status));
             Assert.Contains("Content of form Call", File.ReadAllText(file));
             Assert.Contains("Caller: Ada\r\n", File.ReadAllText(file));
         }
