@@ -143,7 +143,7 @@ namespace Priveno.Net.Fp.Exporter
                 else
                     await RegisterConnectorsAsync();
 
-                if (!_isStopping)
+                if (!_isStopping && _exporters.Count() > 0)
                 {
                     Task[] exportTasks = new Task[_exporters.Count()];
                     // The keys are split in the same way as in CreateExporters, so sysKeys[j]
@@ -199,6 +199,7 @@ namespace Priveno.Net.Fp.Exporter
             }
             catch (Exception e)
             {
+                _isStopped = true;
                 WriteLog("MainLoopAsync error: " + e.Message, System.Diagnostics.EventLogEntryType.Error);
             }
 
