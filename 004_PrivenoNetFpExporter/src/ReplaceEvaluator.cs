@@ -150,7 +150,10 @@ namespace Priveno.Net.Fp.Exporter
                     if (((Paragraph)e.MatchNode.ParentNode).IsListItem && isStatement)
 						BuildAndInsertList((Run)e.MatchNode, strreplacement, isVersionedText);
 					else
+					{
 						e.Replacement = strreplacement;
+						isdone = true;
+					}
 				}
 				else
 				{
@@ -286,9 +289,9 @@ namespace Priveno.Net.Fp.Exporter
 									strReplacement = newDateTime.ToString("g");
 								}
 
-								// Any name containing DATETIME also contains DATE. The "g" result
-								// above is always overwritten here by the short date.
-								if (nameComponent.Contains("DATE"))
+								// Any name containing DATETIME also contains DATE, so the DATE
+								// check only applies when DATETIME did not match.
+								else if (nameComponent.Contains("DATE"))
 								{
 									strReplacement = newDateTime.ToString("d");
 								}
@@ -512,13 +515,13 @@ namespace Priveno.Net.Fp.Exporter
 
 					using (MemoryStream ms = new MemoryStream(objImagBytes, 0, objImagBytes.Length))
 					{
-						// The stream is disposed before the image is inserted.
+						// The stream stays open until the image is inserted.
 						image = Image.FromStream(ms, true);
-					}
 
-					if (InsertImage(e, image, dblDimension) == "OK")
-					{
-						isdone = true;
+						if (InsertImage(e, image, dblDimension) == "OK")
+						{
+							isdone = true;
+						}
 					}
 				}
 			}
@@ -550,11 +553,11 @@ namespace Priveno.Net.Fp.Exporter
 						using (MemoryStream ms = new MemoryStream(objImagBytes, 0, objImagBytes.Length))
 						{
 							image = Image.FromStream(ms, true);
-						}
 
-						if (InsertImage(e, image, dblDimension) == "OK")
-						{
-							isdone = true;
+							if (InsertImage(e, image, dblDimension) == "OK")
+							{
+								isdone = true;
+							}
 						}
 					}
 				}
@@ -589,11 +592,11 @@ namespace Priveno.Net.Fp.Exporter
 					using (MemoryStream ms = new MemoryStream(objActualBytes, 0, objActualBytes.Length))
 					{
 						image = Image.FromStream(ms, true);
-					}
 
-					if (InsertImage(e, image, dblDimension) == "OK")
-					{
-						isdone = true;
+						if (InsertImage(e, image, dblDimension) == "OK")
+						{
+							isdone = true;
+						}
 					}
 				}
 			}
