@@ -123,6 +123,8 @@ namespace Priveno.Net.Fp
       cropYSize,
       GraphicsUnit.Pixel);
 
+      imgGraph.Dispose();
+
       return imgBmp;
     }
 
