@@ -67,8 +67,8 @@ namespace Priveno.Net.Fp
 		/// </summary>
 		private SqlConnection Connection()
 		{
-			// With no stored connection, each call gets a new SqlConnection that nothing here
-			// disposes. A stored connection is handed back as is and shared by every call.
+			// With no stored connection, each call gets a new SqlConnection that only the bulk
+			// inserts dispose. A stored connection is handed back as is and shared by every call.
 			if (_sqlConn == null)
 			{
 				return new SqlConnection
@@ -286,8 +286,9 @@ namespace Priveno.Net.Fp
 
 	                try
 	                {
-	                    // cnn comes from Connection() and is not the command's own connection, so
-	                    // opening and closing it here does not govern the connection cmm runs on.
+	                    // cnn comes from Connection(), so the command is pointed at it before it is
+	                    // opened and runs on that connection.
+	                    cmm.Connection = cnn;
 	                    cnn.Open();
 	                    cmm.ExecuteNonQuery();
 	                    var ret = (int) cmm.Parameters[0].Value;
@@ -457,6 +458,7 @@ namespace Priveno.Net.Fp
 	                }
 	                try
 	                {
+	                    cmm.Connection = cnn;
 	                    cnn.Open();
 	                    await cmm.ExecuteNonQueryAsync();
 	                    var ret = ((int)cmm.Parameters[0].Value).ToString(CultureInfo.InvariantCulture);
@@ -1005,8 +1007,8 @@ namespace Priveno.Net.Fp
         public async Task<string> SqlBulkInsertAsync(DataTable dataTable, string destinationTableName)
         {
             // The connection is opened outside any try block, so an open failure throws instead of
-            // returning a message. The connection is not closed afterwards, and if it is a new one
-            // from the connection string it is left open.
+            // returning a message. A new connection from the connection string is closed after the
+            // copy; a supplied connection is left open.
             var con = Connection();
             if (con.State == System.Data.ConnectionState.Closed)
                 con.Open();
@@ -1025,6 +1027,11 @@ namespace Priveno.Net.Fp
                 {
                     return ex.Message;
                 }
+                finally
+                {
+                    if (_sqlConn == null)
+                        con.Dispose();
+                }
             }
 
         }
@@ -1037,8 +1044,8 @@ namespace Priveno.Net.Fp
         /// <returns></returns>
         public string SqlBulkInsert(DataTable dataTable, string destinationTableName)
         {
-            // Same as the async form: open failures throw and the connection stays open after the
-            // copy.
+            // Same as the async form: open failures throw, and only a new connection from the
+            // connection string is closed after the copy.
             var con = Connection();
             if (con.State == System.Data.ConnectionState.Closed)
                 con.Open();
@@ -1054,6 +1061,11 @@ namespace Priveno.Net.Fp
                 catch (System.Exception ex)
                 {
                     return ex.Message;
+                }
+                finally
+                {
+                    if (_sqlConn == null)
+                        con.Dispose();
                 }
             }
 
