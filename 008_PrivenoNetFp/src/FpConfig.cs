@@ -392,12 +392,12 @@ namespace Priveno.Net.Fp {
                             new FpListItem("Fingerprint", "Left Thumb", "Left Thumb", "L1", 0, 0),
                             new FpListItem("Fingerprint", "Left Forefinger", "Left Forefinger", "L2", 0, 1),
                             new FpListItem("Fingerprint", "Left Middle Finger", "Left Middle Finger", "L3", 0, 2),
-                            new FpListItem("Fingerprint", "Left Index Finger", "Left Index Finger", "L4", 0, 3),
+                            new FpListItem("Fingerprint", "Left Ring Finger", "Left Ring Finger", "L4", 0, 3),
                             new FpListItem("Fingerprint", "Left Little Finger","Left Little Finger", "L5", 0, 4),
                             new FpListItem("Fingerprint", "Right Thumb", "Right Thumb", "R1", 0, 5),
                             new FpListItem("Fingerprint", "Right Forefinger", "Right Forefinger", "R2", 0, 6),
                             new FpListItem("Fingerprint", "Right Middle Finger","Right Middle Finger", "R3", 0, 7),
-                            new FpListItem("Fingerprint", "Right Index Finger","Right Index Finger", "R4", 0, 8),
+                            new FpListItem("Fingerprint", "Right Ring Finger","Right Ring Finger", "R4", 0, 8),
                             new FpListItem("Fingerprint", "Right Little Finger","Right Little Finger", "R5", 0, 9)
                         };
                 }
