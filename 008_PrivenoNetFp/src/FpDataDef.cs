@@ -123,7 +123,7 @@ namespace Priveno.Net.Fp
             ValidateMsg = validateMsg;
             HelpText = helpText;
             IsUserProperty = isUserProperty;
-            // A null list, or one holding PRESET_DEFS_MAX_COUNT or more items, throws
+            // A null list, or one holding more than PRESET_DEFS_MAX_COUNT items, throws
             // ArgumentException here.
             PresetDefs = presetDefs;
             DatatypeSpecificSettings = datatypeSpecificSettings;
@@ -350,10 +350,10 @@ namespace Priveno.Net.Fp
             set
             {
                 // Null is rejected, so a successful set never leaves PresetDefs null. With
-                // PRESET_DEFS_MAX_COUNT at 1000, an assigned list may hold at most 999 items. The
+                // PRESET_DEFS_MAX_COUNT at 1000, an assigned list may hold at most 1000 items. The
                 // caller's list is stored itself, so later changes to it show up here without a
                 // change event.
-                if ((value == null) || (value.Count >= PRESET_DEFS_MAX_COUNT)) throw new ArgumentException();
+                if ((value == null) || (value.Count > PRESET_DEFS_MAX_COUNT)) throw new ArgumentException();
                 _presetDefs = value;
                 OnPropertyChanged(nameof(PresetDefs));
             }
