@@ -282,7 +282,7 @@ namespace Priveno.Net.Fp.Exporter
 							// The last character is dropped before parsing. For example,
 							// "2020-01-02T03:04:05Z" becomes "2020-01-02T03:04:05", which is read
 							// as UTC and converted to local time.
-							if (DateTime.TryParseExact(formPropValue.Remove(formPropValue.Length - 1), "yyyy-MM-ddTHH:mm:ss", null, DateTimeStyles.AssumeUniversal, out newDateTime))
+							if (DateTime.TryParseExact(formPropValue.Remove(formPropValue.Length - 1), "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out newDateTime))
 							{
 								if (nameComponent.Contains("DATETIME"))
 								{

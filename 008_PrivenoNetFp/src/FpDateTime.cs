@@ -174,14 +174,14 @@ namespace Priveno.Net.Fp
                 // and time plus the suffix.
                 if (dateTimeString.Substring(dateTimeString.Length - 1, 1) == "Z")
                 {
-                    DateTime myDateTime = DateTime.ParseExact(dateTimeString, "yyyy-MM-ddTHH:mm:ssZ", null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+                    DateTime myDateTime = DateTime.ParseExact(dateTimeString, "yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal);
                     // Rebuilt so the result carries Utc kind and whole seconds.
                     return new DateTime(myDateTime.Year, myDateTime.Month, myDateTime.Day, myDateTime.Hour, myDateTime.Minute, myDateTime.Second, DateTimeKind.Utc);
                 }
                 // If last character is "L" then has Local (Clock) date and time
                 if (dateTimeString.Substring(dateTimeString.Length - 1, 1) == "L")
                 {
-                    DateTime myDateTime = DateTime.ParseExact(dateTimeString, "yyyy-MM-ddTHH:mm:ssL", null);
+                    DateTime myDateTime = DateTime.ParseExact(dateTimeString, "yyyy-MM-ddTHH:mm:ssL", CultureInfo.InvariantCulture);
                     // The L suffix always reads back as Local, even when the text was written from
                     // an Unspecified DateTime.
                     return new DateTime(myDateTime.Year, myDateTime.Month, myDateTime.Day, myDateTime.Hour, myDateTime.Minute, myDateTime.Second, DateTimeKind.Local);
@@ -215,12 +215,12 @@ namespace Priveno.Net.Fp
         {
             if (dateTime.Kind == DateTimeKind.Utc)
             {
-                return dateTime.ToString("yyyy-MM-ddTHH:mm:ssZ");
+                return dateTime.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             }
 
             // Local and Unspecified both get "L", so an Unspecified value comes back as Local from
             // StringToDateTime.
-            return dateTime.ToString("yyyy-MM-ddTHH:mm:ssL");
+            return dateTime.ToString("yyyy-MM-ddTHH:mm:ssL", CultureInfo.InvariantCulture);
         }
 
         #region propchanged

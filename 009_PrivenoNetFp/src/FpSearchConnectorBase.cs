@@ -349,7 +349,7 @@ namespace Priveno.Net.Fp
             }
 
             // Return the date string in Priveno format
-            return fromSourceDate.ToString(dateTimeKind == DateTimeKind.Utc ? "yyyy-MM-ddTHH:mm:ssZ" : "yyyy-MM-ddTHH:mm:ssL");
+            return fromSourceDate.ToString(dateTimeKind == DateTimeKind.Utc ? "yyyy-MM-ddTHH:mm:ssZ" : "yyyy-MM-ddTHH:mm:ssL", System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
 
