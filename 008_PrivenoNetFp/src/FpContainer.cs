@@ -79,7 +79,7 @@ namespace Priveno.Net.Fp
                 if (IsDeserializing || !IsLocked)
                 {
                     _contentId = value;
-                    OnPropertyChanged("Id");
+                    OnPropertyChanged("ContentId");
                 }
                 else
                 { throw new InvalidOperationException(); }
@@ -96,7 +96,7 @@ namespace Priveno.Net.Fp
                 if (IsDeserializing)
                 {
                     _contentRawData = value;
-                    OnPropertyChanged("ContentData");
+                    OnPropertyChanged("ContentRawData");
                 }
                 else
                 { throw new InvalidOperationException("Locked"); }

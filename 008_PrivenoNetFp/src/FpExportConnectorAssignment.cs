@@ -183,7 +183,7 @@ namespace Priveno.Net.Fp
             set
             {
                 _exportConnectorRegistration = value;
-                OnPropertyChanged("Connector");
+                OnPropertyChanged(nameof(ExportConnectorRegistration));
             }
         }
 
