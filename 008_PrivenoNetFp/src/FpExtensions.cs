@@ -183,9 +183,9 @@ namespace Priveno.Net.Fp
 			if(withCompression)
 			{
 				byte[] compressedData = cryptoComp.CompressData(serializedData);
-				// Disposing the BinaryWriter also disposes the target stream. The returned stream
-				// is closed and cannot be read or written afterwards.
-				using (BinaryWriter writer = new BinaryWriter(stream))
+				// The BinaryWriter is created with leaveOpen, so the returned stream stays open
+				// and can be read or written afterwards.
+				using (BinaryWriter writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true))
 				{
 					// The byte array is written raw, without a length prefix, so the stream
 					// content is exactly the compressed bytes.
@@ -205,9 +205,8 @@ namespace Priveno.Net.Fp
 			source.SerializeToStream(serializedData);
 			byte[] compressedData = withCompression ? cryptoComp.CompressData(serializedData) : serializedData.ToArray();
 			byte[] encryptedData = cryptoComp.EncryptBytes(compressedData, key);
-			// As with the compressed overload, the target stream is closed when the writer is
-			// disposed.
-			using (BinaryWriter writer = new BinaryWriter(stream))
+			// As with the compressed overload, the writer leaves the target stream open.
+			using (BinaryWriter writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true))
 			{
 				writer.Write(encryptedData);
 			}
