@@ -102,6 +102,8 @@ namespace Priveno.Net.Fp
 
 			}
 			//Validate subforms
+			if (SubForms == null)
+				return true;
 
 			foreach (IFpForm subForm in SubForms)
 			{
