@@ -516,7 +516,7 @@ namespace Priveno.Net.Fp
                     if (string.IsNullOrEmpty(prompt))
                         prompt = altFieldName;
                     position = "get section id";
-                    int sectionId = GetSectionId(retrievedFieldPair.Value.ShortlistName, formDef);
+                    int sectionId = GetSectionId(string.IsNullOrEmpty(retrievedFieldPair.Value.ShortlistName) ? "Search results" : retrievedFieldPair.Value.ShortlistName, formDef);
                     // Every data type not matched below stays "Text". Each check compares the
                     // string against the enum member's name, so the incoming DataType must be
                     // spelt exactly like that name.
