@@ -16,6 +16,7 @@ namespace Priveno.Net.Fp {
 	[KnownType(typeof(FpRoleAllocation))]
 	[KnownType(typeof(FpSectionDef))]
 	[KnownType(typeof(FpExportConnectorAssignment))]
+	[KnownType(typeof(FpSearchConnectorAssignment))]
 	public sealed class FpFormDef : FpBase, IFpFormDef, IFpExportFormDef, IComparable, INotifyPropertyChanged {
 		public const int ALT_FORM_NAME_MAX_LENGTH = 100;
 		public const int CANVAS_WIDTH_PX_MAX = 5000;
