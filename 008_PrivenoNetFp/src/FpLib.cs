@@ -109,11 +109,10 @@ namespace Priveno.Net.Fp
             }
             else
             {
-                // The non-UTC branch rejects Local values, unlike the absolute check, which
-                // rejects UTC ones.
-                if (value.Kind == DateTimeKind.Local || baselineFpDateTime.Kind == DateTimeKind.Local)
+                // The non-UTC branch rejects UTC values, like the absolute check.
+                if (value.Kind == DateTimeKind.Utc || baselineFpDateTime.Kind == DateTimeKind.Utc)
                 {
-                    throw new ArgumentException("Must be Local");
+                    throw new ArgumentException("Must not be UTC");
                 }
                 minDate = baselineFpDateTime.DateTime.AddDays(minOffsetDays);
                 maxDate = baselineFpDateTime.DateTime.AddDays(maxOffsetDays);
