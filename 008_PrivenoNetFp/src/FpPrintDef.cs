@@ -208,7 +208,7 @@ namespace Priveno.Net.Fp
             set
             {
                 _printIfYesOrPop = FpLib.ValidateString(value, 0, PRINT_IF_YES_OR_POP_MAX_LENGTH, false, "PrintIfYes");
-                OnPropertyChanged("PrintIfYes");
+                OnPropertyChanged("PrintIfYesOrPop");
             }
         }
 
