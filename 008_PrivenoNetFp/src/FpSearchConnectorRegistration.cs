@@ -58,6 +58,7 @@ namespace Priveno.Net.Fp
 		{
 			RequiredSettings = new List<IFpSettingTemplate>();
 			RequiredMappings = new List<IFpMappingTemplate>();
+			RequiredParameters = new List<IFpSearchParameterTemplate>();
 		}
 	}
 }
