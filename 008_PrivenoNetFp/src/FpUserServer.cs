@@ -513,6 +513,9 @@ namespace Priveno.Net.Fp
             }
             _keyStore = null;
 
+            if (_hmacKey != null)
+                Array.Clear(_hmacKey, 0, _hmacKey.Length);
+            _hmacKey = null;
             if (_password != null)
                 Array.Clear(_password, 0, _password.Length);
             _password = null;
