@@ -669,9 +669,9 @@ namespace Priveno.Net.Fp
 
                 Uri myUri = new Uri(targetUrl);
 
-                // _proxyServer is null when the parameterless constructor was used, so this line
-                // then throws a NullReferenceException that ReThrow passes on.
-                if (_proxyServer.ProxyRequired())
+                // _proxyServer is null when the parameterless constructor was used, and the system
+                // proxy is then checked instead.
+                if (_proxyServer != null && _proxyServer.ProxyRequired())
                 {
                     UriBuilder proxyUriBuilder = new UriBuilder(_proxyServer.ProxyServer);
                     if (!string.IsNullOrEmpty(_proxyServer.ProxyPort))
