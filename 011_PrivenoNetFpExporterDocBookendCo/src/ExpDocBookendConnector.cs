@@ -86,6 +86,7 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
 
                 // load settings
                 LoadSettings();
+                _emailAttachmentPaths.Clear();
 
                 // A missing or empty DocumentTemplates setting fails the item at this point,
                 // before any file is written or any mail is built.
@@ -413,7 +414,8 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
                     // Sending runs on a background task, so this method returns "OK" before the
                     // mail goes out. Send results reach the log only through
                     // EmailMailEventMessage.
-                    Task.Run(() => _msg.SendMailAsync());
+                    var msg = _msg;
+                    Task.Run(() => msg.SendMailAsync());
                 }
                 return "OK";
             }
