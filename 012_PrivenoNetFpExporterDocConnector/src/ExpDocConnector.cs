@@ -449,6 +449,7 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
 
                 //Load all of the settings
                 LoadSettings();
+                _emailAttachmentPaths.Clear();
                 
                 string strSaveFolder = GetSaveFolder(frm, true);
                 //Perform edits, save documents
@@ -1058,10 +1059,13 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                             WriteLog(ex.Message, EntryType.Error, GetType().Name + ".ExportForm.BCCAddress", frm.FormId);
                         }
 
-                        // The send runs on a background task that is not awaited. The state file
-                        // and "Email sent" are written straight away, whatever the send's outcome.
-                        // A send failure only reaches the log through EmailMailEventMessage.
-                        Task.Run(() => _msg.SendMailAsync());
+                        // The send is waited for before the state file and "Email sent" are
+                        // written. Emailer reports a failed send as an exception event, which is
+                        // thrown here, so the catch below records it and a retry sends again.
+                        string sendError = null;
+                        _msg.EmailEventMessage += (sender, e) => { if (e.IsException) sendError = e.GetDetails(); };
+                        Task.Run(() => _msg.SendMailAsync()).GetAwaiter().GetResult();
+                        if (sendError != null) throw new Exception(sendError);
                         CreateStateFile(DecimalToString(frm.FormId), strFolder);
                         // A retry skips sending when the state data contains this text, matched
                         // case-insensitively by CheckIfEmailShouldBeSent.
