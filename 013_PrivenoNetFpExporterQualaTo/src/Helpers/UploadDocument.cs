@@ -81,7 +81,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
                                 break;
 
                             case "OPERATIVESNAMES":
-                                if (fld.TextValueFormatted != "")
+                                if (!String.IsNullOrEmpty(fld.TextValueFormatted))
                                 {
                                     // The duplicate check is a case-insensitive comparison against
                                     // operatives already collected, starting with the logged in
@@ -97,7 +97,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
                                 break;
 
                             case "OPNAME":
-                                if (fld.TextValueFormatted != "")
+                                if (!String.IsNullOrEmpty(fld.TextValueFormatted))
                                 {
                                     int found = operatives.Where(d => d.OperativeName.ToLower() == fld.TextValueFormatted.ToLower().Trim()).Count();
                                     if (found == 0)
