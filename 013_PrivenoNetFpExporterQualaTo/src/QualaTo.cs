@@ -378,8 +378,8 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
         }
 
         /// <summary>
-        /// Returns "OK" when no exception occurs, even when the endpoint name matches neither known
-        /// value and nothing is sent. The helpers' return values are not used.
+        /// Returns "OK" when no exception occurs. When the endpoint name matches neither known value,
+        /// nothing is sent and an error message is returned. The helpers' return values are not used.
         /// </summary>
         private string SendDataToWebService(IFpExportForm frm, List<string> strFileName, IEnumerable<IFpMapping> _mappings )
         {
@@ -412,6 +412,10 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                 {
                     Helpers.UploadDocument upload = new Helpers.UploadDocument(_endPointBaseAddress);
                     var resp = upload.SendDataToWebService(frm, _mappings, strFileName, objConfig, _sendTimeoutMins);
+                }
+                else
+                {
+                    strvalue = "Unknown EndPointMethodUrl (" + _endPointMethodUrl + "), nothing was sent";
                 }
 
             }

@@ -97,6 +97,18 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Tests
             Assert.Contains("Your Form Surveillance Log contains an invalid CoG reference number : 4242", eml);
         }
 
+        [Fact]
+        public void EndpointNamedNeitherSurveillanceLogNorUploadSendsNothingAndFailsTheExport()
+        {
+            int before = _services.Quvo.Uploads.Count;
+
+            IFpExportItem item = Export(SurveillanceLog("1003", "officer@example.org"), "api/saveitem");
+
+            Assert.Equal(ExportOutcomeStatus.Fail, item.OutcomeStatus);
+            Assert.Equal("Unknown EndPointMethodUrl (api/saveitem), nothing was sent", item.LogText);
+            Assert.Equal(before, _services.Quvo.Uploads.Count);
+        }
+
         private static IFpExportForm SurveillanceLog(string jobNumber, string userEmail)
         {
             var dtp = new FpDateTimeProvider();
@@ -122,14 +134,14 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Tests
             return (IFpExportForm)form;
         }
 
-        private IFpExportItem Export(IFpExportForm form)
+        private IFpExportItem Export(IFpExportForm form, string endPointMethodUrl = "SurveillanceLog")
         {
             var assignment = new FpExportConnectorAssignment(13, form.ExportFormDef.FormDefId, "QualaTo", "QualaTo export", 1, true);
             foreach (var setting in new Dictionary<string, string>
             {
                 { "CreateDocuments", "false" },
                 { "WebServiceBaseAddress", _services.Quvo.BaseAddress },
-                { "EndPointMethodUrl", "SurveillanceLog" },
+                { "EndPointMethodUrl", endPointMethodUrl },
                 { "DocumentsPath", "/srv/quvo/documents" },
                 { "TemplatesPath", "/srv/quvo/templates" },
                 { "WordDocumentCompleted", "false" },
