@@ -177,6 +177,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
 
                 // Must run first, because every later step reads the fields it fills.
                 LoadSettings();
+                _emailAttachmentPaths.Clear();
                 // should the image file names be transferred to email?
                 GetFileNameCollectionTypeDerived(ref _sendAllFilesToSubclass);
                 List<EmailAttachmentInfo> fileNamesToSendByEmail = new List<EmailAttachmentInfo>();
@@ -1290,10 +1291,13 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                             WriteLog(ex.Message, EntryType.Exception, GetType().Name + ".ExportForm.AddressAdding(" + strType + ")", frm.FormId);
                         }
 
-                        // The send is started without awaiting it, and the state file is written
-                        // straight after. The file records that a send was started, not that it
-                        // was delivered.
-                        Task.Run(() => _msg.SendMailAsync());
+                        // The send is waited for before the state file is written. Emailer reports
+                        // a failed send as an exception event, which is thrown here, so no state
+                        // file is written and a retry sends again.
+                        string sendError = null;
+                        _msg.EmailEventMessage += (sender, e) => { if (e.IsException) sendError = e.GetDetails(); };
+                        Task.Run(() => _msg.SendMailAsync()).GetAwaiter().GetResult();
+                        if (sendError != null) throw new Exception(sendError);
                         CreateStateFile(DecimalToString(frm.FormId), strFolder);
                     }
                 }
@@ -1301,7 +1305,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             }
             catch (Exception ex)
             {
-                // Tears down the mailer when the state file or setup throws.
+                // Tears down the mailer when the send, the state file or setup throws.
                 _msg.Dispose();
                 return ex.Message;
             }
