@@ -388,9 +388,8 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
                             break;
                         case "OPNAME":
                         case "OPERATIVESNAMES":
-                            // An empty name is skipped. A null TextValueFormatted is not equal to
-                            // "" and would reach ToLower below.
-                            if (fld.TextValueFormatted != "")
+                            // An empty or null name is skipped.
+                            if (!String.IsNullOrEmpty(fld.TextValueFormatted))
                             {
                                 // Names are compared lower-cased, with only the incoming value
                                 // trimmed. " Smith " matches a stored "smith", but the untrimmed
@@ -405,7 +404,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
                             }
                             break;
                         case "LOGENTRYOPERATIVES":
-                            if (fld.TextValueFormatted != "")
+                            if (!String.IsNullOrEmpty(fld.TextValueFormatted))
                             {
                                 int found = operatives.Where(d => d.OperativeName.ToLower() == fld.TextValueFormatted.ToLower().Trim()).Count();
                                 if (found == 0)
