@@ -45,16 +45,16 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                     // status throws and is reported through the catch as the exception message.
                     HttpResponseMessage response = client.PostAsJsonAsync<Dictionary<string, string>>("/api/registration/" + form.FindExportableField("Person.Fingerprint").MediaId.ToString("0000000000000000000000000000"), temp).Result;
                     response.EnsureSuccessStatusCode();
-                    var reponseMessage = response.Content.ReadAsAsync<List<string>>().Result;
+                    var responseMessage = response.Content.ReadAsAsync<List<string>>().Result;
                     // The first element is the matcher's identifier for the person with quotes
                     // stripped; "-1" means the fingerprint matched an existing person and is
                     // treated as a duplicate.
-                    string errorString = reponseMessage[0].Replace("\"", "");
+                    string errorString = responseMessage[0].Replace("\"", "");
                     WriteLog(errorString, EntryType.Event, "Exporter AFIS", form.FormId);
                     // The second element is the status; anything other than "OK" is passed through
                     // as the log text, so the response must always hold at least two elements or
                     // indexing throws into the catch below.
-                    if (reponseMessage[1] == "OK")
+                    if (responseMessage[1] == "OK")
                     {
                         if (errorString != "-1")
                         {
@@ -90,7 +90,7 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                     else
                     {
                         exportItem.OutcomeStatus = ExportOutcomeStatus.Fail;
-                        exportItem.LogText = reponseMessage[1].ToString();
+                        exportItem.LogText = responseMessage[1].ToString();
                         return exportItem;
                     }
                 }

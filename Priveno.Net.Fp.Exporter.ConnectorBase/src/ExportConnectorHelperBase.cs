@@ -1097,9 +1097,9 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             strSaveFolder = "";
             try
             {
-                DocGenerator mg = new DocGenerator();
-                mg.RaiseWriteLogEvent += OnManageMessage;
-                Document doc = mg.CreateDocument(base.ExportResources, 
+                DocGenerator docGenerator = new DocGenerator();
+                docGenerator.RaiseWriteLogEvent += OnManageMessage;
+                Document doc = docGenerator.CreateDocument(base.ExportResources, 
                         frm, strTemplateFilename, _templateFolderPath, 
                         true,  _exportAbandonedSubForms, null, _YesNoFtxtValues, _SubFormTemplateSuffix, false);
 

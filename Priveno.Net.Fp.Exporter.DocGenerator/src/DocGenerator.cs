@@ -332,9 +332,9 @@ namespace Priveno.Net.Fp.Exporter
             {
                 try
                 {
-                    Paragraph there = (Paragraph)Convert.ChangeType(paragraph, typeof(Paragraph));
-                    paraAsText = there.ToString(SaveFormat.Text);
-                    if (there.HasChildNodes == false)
+                    Paragraph para = (Paragraph)paragraph;
+                    paraAsText = para.ToString(SaveFormat.Text);
+                    if (para.HasChildNodes == false)
                     {
                         isEmptyResult = true;
                     }

@@ -94,7 +94,7 @@ namespace Priveno.Net.Fp.Exporter
 
 		private void ManageMessage(string strmessage)
 		{
-			WriteLogEventArgs A = new WriteLogEventArgs(strmessage, EntryType.Exception, "ReplaceEvaluator.ManageMessage", 0);
+			WriteLogEventArgs logEventArgs = new WriteLogEventArgs(strmessage, EntryType.Exception, "ReplaceEvaluator.ManageMessage", 0);
 
 			// EVENT  RERAISED TO TRANSIT UP
 			EventHandler<WriteLogEventArgs> handler = RaiseWriteLogEvent;
@@ -102,7 +102,7 @@ namespace Priveno.Net.Fp.Exporter
 			// Event will be null if there are no subscribers
 			if (handler != null)
 			{
-				handler(this, A);
+				handler(this, logEventArgs);
 			}
 		}
 

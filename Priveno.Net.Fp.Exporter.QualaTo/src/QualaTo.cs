@@ -349,10 +349,10 @@ namespace Priveno.Net.Fp.Exporter.QualaTo
                         {
                             msg.SetBody(("Your Form " + frm.GetFormProperty(FormProperty.FormName)) + " contains an invalid CoG reference number : " + frm.ExportableFields[0].TextValueFormatted);
                         }
-                        string stbEmails = frm.GetFormProperty(FormProperty.UserEmail);
+                        string userEmail = frm.GetFormProperty(FormProperty.UserEmail);
 
                         // The recipient is the e-mail address of the user who exported the form.
-                        msg.AddRecipient(stbEmails);
+                        msg.AddRecipient(userEmail);
                         msg.EmailEventMessage += Msg_EmailEventMessage;
                         // The mail is sent in the background and not awaited, so the export
                         // returns before delivery and send errors never reach strMessage.

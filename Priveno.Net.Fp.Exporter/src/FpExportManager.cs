@@ -377,7 +377,7 @@ namespace Priveno.Net.Fp.Exporter
                     default:
                         break;
                 }
-                FpLogItem logerItem = new FpLogItem
+                FpLogItem logItem = new FpLogItem
                 {
                     AppBuild = major.ToString() + "." + minor.ToString() + "." + build.ToString() + "." + revision.ToString(),
                     AppName = "Exporter",
@@ -395,7 +395,7 @@ namespace Priveno.Net.Fp.Exporter
                 LogEventArgs2 logEventArgs;
 
                 logEventArgs = new LogEventArgs2();
-                logEventArgs.LogItem = logerItem;
+                logEventArgs.LogItem = logItem;
 
                 OnRaiseLogEntryEvent(logEventArgs);
             }

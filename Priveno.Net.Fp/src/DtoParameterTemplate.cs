@@ -22,7 +22,7 @@ namespace Priveno.Net.Fp
 
     #endregion
 
-    #region Tallavex
+    #region Properties
 
     public string ParameterName
     {

@@ -11,7 +11,7 @@ namespace Priveno.Net.Fp
 
     #endregion
 
-    #region Tallavex
+    #region Properties
 
     /// <summary>
     /// Any Custom Properties Customers may wish retrieved to customized

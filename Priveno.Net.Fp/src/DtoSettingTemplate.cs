@@ -18,7 +18,7 @@ namespace Priveno.Net.Fp
 
     #endregion
 
-    #region Tallavex
+    #region Properties
 
     public string SettingType
     {

@@ -141,11 +141,11 @@ namespace Priveno.Net.Fp
         public async Task<IFpContainer> GetContainerAsync(string sysKey, decimal containerId)
         {
             string containerString = await GetContainerStringAsync(sysKey, containerId);
-            FpCryptoComp256 hasher = new FpCryptoComp256();
+            FpCryptoComp256 cryptoComp = new FpCryptoComp256();
             // GetContainerStringAsync returns an empty string on a non-success status, and that
             // empty string is still passed to Deserialize here.
-            FpContainer result = containerString.Deserialize<FpContainer>(hasher, true);
-            result.PostDeserialize(hasher, new FpDateTimeProvider(), null);
+            FpContainer result = containerString.Deserialize<FpContainer>(cryptoComp, true);
+            result.PostDeserialize(cryptoComp, new FpDateTimeProvider(), null);
             return result;
         }
 

@@ -84,9 +84,9 @@ namespace Priveno.Net.Fp
                     using (CryptoStream cryptoStream = new CryptoStream(readStream, cryptoProvider.CreateDecryptor(key, iv), CryptoStreamMode.Read))
                     {
                         if (decompress)
-                            using (GZipStream compressor = new GZipStream(cryptoStream, CompressionMode.Decompress))
+                            using (GZipStream decompressor = new GZipStream(cryptoStream, CompressionMode.Decompress))
                             {
-                                dsDt.ReadXml(compressor, XmlReadMode.ReadSchema);
+                                dsDt.ReadXml(decompressor, XmlReadMode.ReadSchema);
                             }
                         else
                             dsDt.ReadXml(cryptoStream, XmlReadMode.ReadSchema);
@@ -109,9 +109,9 @@ namespace Priveno.Net.Fp
                     using (var cryptoStream = new CryptoStream(readStream, cryptoProvider.CreateDecryptor(key, iv), CryptoStreamMode.Read))
                     {
                         if (decompress)
-                            using (var compressor = new GZipStream(cryptoStream, CompressionMode.Decompress))
+                            using (var decompressor = new GZipStream(cryptoStream, CompressionMode.Decompress))
                             {
-                                dsDt.ReadXml(compressor, XmlReadMode.ReadSchema);
+                                dsDt.ReadXml(decompressor, XmlReadMode.ReadSchema);
                             }
                         else
                             dsDt.ReadXml(cryptoStream, XmlReadMode.ReadSchema);

@@ -194,51 +194,51 @@ namespace Priveno.Net.Fp
 
             byte[] K1 = new byte[blockSize];
             byte[] K2 = new byte[blockSize];
-            byte[] TEST1;
-            byte[] mixed;
+            byte[] innerInput;
+            byte[] innerHash;
             int totalL;
             byte[] hashMixed;
             int totalBt;
-            byte one;
-            byte test;
-            one = System.Convert.ToByte(92);
-            test = System.Convert.ToByte(54);
+            byte opad;
+            byte ipad;
+            opad = System.Convert.ToByte(92);
+            ipad = System.Convert.ToByte(54);
 
             for (int i = 0; i <= blockSize - 1; i++)
             {
-                K1[i] = (byte)(one ^ K0[i]);
-                K2[i] = (byte)(test ^ K0[i]);
+                K1[i] = (byte)(opad ^ K0[i]);
+                K2[i] = (byte)(ipad ^ K0[i]);
             }
 
             //KEY2 + data
             totalL = K2.Length + data.Length;
-            TEST1 = new byte[totalL];
+            innerInput = new byte[totalL];
             for (int i = 0; i <= K2.Length - 1; i++)
             {
-                TEST1[i] = K2[i];
+                innerInput[i] = K2[i];
             }
 
             for (int i = K2.Length; i <= totalL - 1; i++)
             {
-                TEST1[i] = data[i - K2.Length];
+                innerInput[i] = data[i - K2.Length];
             }
 
-            mixed = objSha256.ComputeHash(TEST1);
-            totalBt = K1.Length + mixed.Length;
-            byte[] TEST2;
-            TEST2 = new byte[totalBt];
+            innerHash = objSha256.ComputeHash(innerInput);
+            totalBt = K1.Length + innerHash.Length;
+            byte[] outerInput;
+            outerInput = new byte[totalBt];
             for (int i = 0; i <= K1.Length - 1; i++)
             {
-                TEST2[i] = K1[i];
+                outerInput[i] = K1[i];
             }
 
             for (int i = K1.Length; i <= totalBt - 1; i++)
             {
-                TEST2[i] = mixed[i - K1.Length];
+                outerInput[i] = innerHash[i - K1.Length];
             }
 
 
-            hashMixed = objSha256.ComputeHash(TEST2);
+            hashMixed = objSha256.ComputeHash(outerInput);
             string hashEnd;
             hashEnd = System.Convert.ToBase64String(hashMixed);
             return hashEnd;

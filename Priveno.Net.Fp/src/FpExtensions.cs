@@ -405,31 +405,31 @@ namespace Priveno.Net.Fp
 			// The loaded object is written back to text and read again with Decimal float
 			// handling. This keeps numbers inside the field as decimal rather than double when the
 			// concrete type is filled.
-			JsonReader jrNoFloatYikes = new JsonTextReader(new StringReader(jo.ToString())) { FloatParseHandling = FloatParseHandling.Decimal };
+			JsonReader decimalReader = new JsonTextReader(new StringReader(jo.ToString())) { FloatParseHandling = FloatParseHandling.Decimal };
 
 			switch (fieldTypeDesc)
 			{
-				case "Address": return serializer.Deserialize<FpFieldAddress>(jrNoFloatYikes);
-				case "Date": return serializer.Deserialize<FpFieldDate>(jrNoFloatYikes);
-				case "Fingerprint": return serializer.Deserialize<FpFieldFingerprint>(jrNoFloatYikes);
-				case "Audio": return serializer.Deserialize<FpFieldAudio>(jrNoFloatYikes);
-				case "Image": return serializer.Deserialize<FpFieldImage>(jrNoFloatYikes);
-				case "ImageEmbedded": return serializer.Deserialize<FpFieldImageEmbedded>(jrNoFloatYikes);
-				case "Label": return serializer.Deserialize<FpFieldLabel>(jrNoFloatYikes);
-				case "List": return serializer.Deserialize<FpFieldList>(jrNoFloatYikes);
-				case "RichList": return serializer.Deserialize<FpFieldRichList>(jrNoFloatYikes);
-				case "FlagList": return serializer.Deserialize<FpFieldFlagList>(jrNoFloatYikes);
-				case "Password": return serializer.Deserialize<FpFieldPassword>(jrNoFloatYikes);
-				case "Signature": return serializer.Deserialize<FpFieldSignature>(jrNoFloatYikes);
-				case "Smart": return serializer.Deserialize<FpFieldSmart>(jrNoFloatYikes);
-				case "Text": return serializer.Deserialize<FpFieldText>(jrNoFloatYikes);
-				case "TextVersioned": return serializer.Deserialize<FpFieldTextVersioned>(jrNoFloatYikes);
-				case "TextReadonly": return serializer.Deserialize<FpFieldTextReadonly>(jrNoFloatYikes);
-				case "Time": return serializer.Deserialize<FpFieldTime>(jrNoFloatYikes);
-				case "YesNo": return serializer.Deserialize<FpFieldYesNo>(jrNoFloatYikes);
-				case "Hyperlink": return serializer.Deserialize<FpFieldHyperlink>(jrNoFloatYikes);
-				case "Location": return serializer.Deserialize<FpFieldLocation>(jrNoFloatYikes);
-				case "SubForm": return serializer.Deserialize<FpFieldSubForm>(jrNoFloatYikes);
+				case "Address": return serializer.Deserialize<FpFieldAddress>(decimalReader);
+				case "Date": return serializer.Deserialize<FpFieldDate>(decimalReader);
+				case "Fingerprint": return serializer.Deserialize<FpFieldFingerprint>(decimalReader);
+				case "Audio": return serializer.Deserialize<FpFieldAudio>(decimalReader);
+				case "Image": return serializer.Deserialize<FpFieldImage>(decimalReader);
+				case "ImageEmbedded": return serializer.Deserialize<FpFieldImageEmbedded>(decimalReader);
+				case "Label": return serializer.Deserialize<FpFieldLabel>(decimalReader);
+				case "List": return serializer.Deserialize<FpFieldList>(decimalReader);
+				case "RichList": return serializer.Deserialize<FpFieldRichList>(decimalReader);
+				case "FlagList": return serializer.Deserialize<FpFieldFlagList>(decimalReader);
+				case "Password": return serializer.Deserialize<FpFieldPassword>(decimalReader);
+				case "Signature": return serializer.Deserialize<FpFieldSignature>(decimalReader);
+				case "Smart": return serializer.Deserialize<FpFieldSmart>(decimalReader);
+				case "Text": return serializer.Deserialize<FpFieldText>(decimalReader);
+				case "TextVersioned": return serializer.Deserialize<FpFieldTextVersioned>(decimalReader);
+				case "TextReadonly": return serializer.Deserialize<FpFieldTextReadonly>(decimalReader);
+				case "Time": return serializer.Deserialize<FpFieldTime>(decimalReader);
+				case "YesNo": return serializer.Deserialize<FpFieldYesNo>(decimalReader);
+				case "Hyperlink": return serializer.Deserialize<FpFieldHyperlink>(decimalReader);
+				case "Location": return serializer.Deserialize<FpFieldLocation>(decimalReader);
+				case "SubForm": return serializer.Deserialize<FpFieldSubForm>(decimalReader);
 				default: throw new InvalidOperationException(string.Format("Failed whilst deserializing - unknown FieldTypeDesc {0}", fieldTypeDesc));
 			}
 		}

@@ -452,16 +452,16 @@ namespace Priveno.Net.Fp
 			if (obj == null)
 				return 1;
 
-			FpLogItem fieldTypeDef = obj as FpLogItem;
-			if (fieldTypeDef != null)
+			FpLogItem otherLogItem = obj as FpLogItem;
+			if (otherLogItem != null)
 			{
-				if (this.LogDateTime.DateTime < fieldTypeDef.LogDateTime.DateTime)
+				if (this.LogDateTime.DateTime < otherLogItem.LogDateTime.DateTime)
 					return -1;
-				else if (this.LogDateTime.DateTime > fieldTypeDef.LogDateTime.DateTime)
+				else if (this.LogDateTime.DateTime > otherLogItem.LogDateTime.DateTime)
 					return 1;
-				else if (this.LogId < fieldTypeDef.LogId)
+				else if (this.LogId < otherLogItem.LogId)
 					return -1;
-				else if (this.LogId > fieldTypeDef.LogId)
+				else if (this.LogId > otherLogItem.LogId)
 					return 1;
 				else
 					return 0;

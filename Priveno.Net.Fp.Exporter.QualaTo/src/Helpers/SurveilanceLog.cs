@@ -397,9 +397,9 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
                                 int found = operatives.Where(d => d.OperativeName.ToLower() == fld.TextValueFormatted.ToLower().Trim()).Count();
                                 if (found == 0)
                                 {
-                                    Operative operographic = new Operative();
-                                    operographic.OperativeName = fld.TextValueFormatted;
-                                    operatives.Add(operographic);
+                                    Operative newOperative = new Operative();
+                                    newOperative.OperativeName = fld.TextValueFormatted;
+                                    operatives.Add(newOperative);
                                 }
                             }
                             break;

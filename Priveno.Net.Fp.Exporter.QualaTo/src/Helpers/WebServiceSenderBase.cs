@@ -247,7 +247,7 @@ namespace Priveno.Net.Fp.Exporter.QualaTo.Helpers
             return result;
         }
 
-        protected void WriteLog(string strMessge, EntryType intEntryType, string strLocation, Decimal decFormId)
+        protected void WriteLog(string strMessage, EntryType intEntryType, string strLocation, Decimal decFormId)
         {
         }
 
