@@ -34,7 +34,6 @@ namespace Priveno.Net.Fp.Exporter.AFISConnector
                     HttpClient client = new HttpClient(new HttpClientHandler());
                     client.BaseAddress = new Uri(GetAssignmentSetting((IFpExportConnectorAssignment)exportAssignment, "APIURL"));
                     Dictionary<string, string> temp = new Dictionary<string, string>();
-                    var _cs = (IFpExportResources)this.ExportResources;
                     temp.Add("syskey", this.ExportResources.systemKey);
                     // The media id is padded with leading zeros to 28 digits, e.g. 42 becomes 26
                     // zeros followed by "42", and the same padded value names both the .jpg file

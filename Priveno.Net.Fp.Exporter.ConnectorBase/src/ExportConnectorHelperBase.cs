@@ -892,7 +892,7 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
             T value = default(T);
             string strTemporal = (from d in frm.FormProperties where d.PropertyName == strPropName select d.PropertyValue).FirstOrDefault();
             if (!String.IsNullOrEmpty(strTemporal))
-                value = (T)Convert.ChangeType((object)strTemporal, typeof(T));
+                value = (T)Convert.ChangeType(strTemporal, typeof(T));
             return value;
         }
 

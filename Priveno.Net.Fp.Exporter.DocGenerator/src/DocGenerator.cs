@@ -386,8 +386,7 @@ namespace Priveno.Net.Fp.Exporter
         }
         private decimal GetClonedFromId(IFpExportForm frm)
         {
-            decimal clonedFromId = 0;
-            return clonedFromId;
+            return 0;
         }
 
     }

@@ -781,12 +781,12 @@ namespace Priveno.Net.Fp.Exporter
 				if (IsPortrait(image) == true)
 				{
 					imgIntendedHeight = dblImageDimension;
-					imgIntendedWidth = Convert.ToDouble((double)image.Width / (double)image.Height * imgIntendedHeight);
+					imgIntendedWidth = (double)image.Width / image.Height * imgIntendedHeight;
 				}
 				else
 				{
 					imgIntendedWidth = dblImageDimension;
-					imgIntendedHeight = Convert.ToDouble((double)image.Height / (double)image.Width * imgIntendedWidth);
+					imgIntendedHeight = (double)image.Height / image.Width * imgIntendedWidth;
 				}
 
 				_docBuilder.MoveTo(e.MatchNode);

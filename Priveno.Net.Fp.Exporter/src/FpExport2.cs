@@ -248,7 +248,7 @@ namespace Priveno.Net.Fp.Exporter
                                     IFpExportForm frmExp = (IFpExportForm)fullForm;
                                     WriteLog("Exporting " + Math.Truncate(exportItem.ContainerId).ToString() + " to " + exportItem.DestName, EntryType.Event, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                     var outcome = await ExportFormToADestination(exportItem, frmExp);
-                                    if ((ExportOutcomeStatus)outcome.OutcomeStatus == ExportOutcomeStatus.Success)
+                                    if (outcome.OutcomeStatus == ExportOutcomeStatus.Success)
                                     {
                                         WriteLog("Export Successful", EntryType.Event, GetType()?.ToString() + ".ExportBatch", exportItem.ContainerId, "");
                                     }

@@ -309,9 +309,7 @@ namespace Priveno.Net.Fp.Exporter
             try
             {
                 char[] sep = { separator };
-                String[] splitkeys = keys.Split(sep, StringSplitOptions.RemoveEmptyEntries);
-
-                return splitkeys;
+                return keys.Split(sep, StringSplitOptions.RemoveEmptyEntries);
             }
             catch (Exception)
             {

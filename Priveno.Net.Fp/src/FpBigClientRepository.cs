@@ -312,8 +312,7 @@ namespace Priveno.Net.Fp
             // or an empty payload.
             try
             {
-                byte[] result = FpLib.Base64ToByte(base64String);
-                return result;
+                return FpLib.Base64ToByte(base64String);
             }
             catch (Exception)
             {

@@ -205,8 +205,7 @@ namespace Priveno.Net.Fp
             cp.KeyContainerName = strStoreName;
             var rsa = new RSACryptoServiceProvider(_rsaKeyLength, cp);
             rsa.PersistKeyInCsp = true;
-            var pubKeyBlob = rsa.ExportCspBlob(false);
-            return pubKeyBlob;
+            return rsa.ExportCspBlob(false);
         }
 
         /// <summary>

@@ -239,9 +239,7 @@ namespace Priveno.Net.Fp
 
 
             hashMixed = objSha256.ComputeHash(outerInput);
-            string hashEnd;
-            hashEnd = System.Convert.ToBase64String(hashMixed);
-            return hashEnd;
+            return System.Convert.ToBase64String(hashMixed);
         }
 
         public override byte[] CompressData(byte[] data)
@@ -311,15 +309,7 @@ namespace Priveno.Net.Fp
 
         public override byte[] RsaCreateKeyPairAsBytes()
         {
-            RSACryptoServiceProvider RsaProvider;
-            byte[] bytbytes;
-
-
-            RsaProvider = new RSACryptoServiceProvider(_rsaKeyLength);
-            bytbytes = RsaProvider.ExportCspBlob(true);
-
-
-            return bytbytes;
+            return new RSACryptoServiceProvider(_rsaKeyLength).ExportCspBlob(true);
         }
 
         public override byte[] RsaGetPublicKeyFromBytes(byte[] bytBytes)

@@ -603,7 +603,7 @@ namespace Priveno.Net.Fp
                 {
                     return null;
                 }
-                return FlagFieldsWithValues.Select(f => (IFpListItem)f.SelectedPreset).ToList();
+                return FlagFieldsWithValues.Select(f => f.SelectedPreset).ToList();
             }
         }
 

@@ -402,8 +402,7 @@ namespace Priveno.Net.Fp
 	                }
 	                catch (System.Exception ex)
 	                {
-	                    var strMessage = ex.Message;
-	                    return strMessage;
+	                    return ex.Message;
 	                }
 	                finally
 	                {
@@ -413,14 +412,12 @@ namespace Priveno.Net.Fp
 	            }
 	            else
 	            {
-	                var strMessage = "Connection string not defined";
-	                return strMessage;
+	                return "Connection string not defined";
 	            }
 	        }
 	        catch (System.Exception ex)
 	        {
-	            var strMessage = ex.Message;
-	            return strMessage;
+	            return ex.Message;
 	        }
 	        finally
 	        {
@@ -467,8 +464,7 @@ namespace Priveno.Net.Fp
 	                }
 	                catch (System.Exception ex)
 	                {
-	                    var strMessage = ex.Message;
-	                    return strMessage;
+	                    return ex.Message;
 	                }
 	                finally
 	                {
@@ -477,14 +473,12 @@ namespace Priveno.Net.Fp
 	            }
 	            else
 	            {
-	                var strMessage = "Connection string not defined";
-	                return strMessage;
+	                return "Connection string not defined";
 	            }
 	        }
 	        catch (System.Exception ex)
 	        {
-	            var strMessage = ex.Message;
-	            return strMessage;
+	            return ex.Message;
 	        }
 	        finally
 	        {
@@ -879,13 +873,11 @@ namespace Priveno.Net.Fp
 	                    // Unlike the synchronous form, success returns the row count as text with
 	                    // no "OK" marker.
 	                    var res = await cmm.ExecuteNonQueryAsync();
-	                    var message= res.ToString(CultureInfo.InvariantCulture);
-	                    return message;
+	                    return res.ToString(CultureInfo.InvariantCulture);
 	                }
 	                catch (System.Exception ex)
 	                {
-	                    var message = ex.Message;
-	                    return message;
+	                    return ex.Message;
 	                }
 	                finally
 	                {
@@ -894,14 +886,12 @@ namespace Priveno.Net.Fp
 	            }
 	            else
 	            {
-	                var message = "Connection string not defined";
-	                return message;
+	                return "Connection string not defined";
 	            }
 	        }
 	        catch (System.Exception ex)
 	        {
-	            var message = ex.Message;
-	            return message;
+	            return ex.Message;
 	        }
 	        finally
 	        {
