@@ -123,14 +123,11 @@ namespace Priveno.Net.Fp {
         public string ConfigType {
             get { return _configType; }
             set {
-                // The literal 50 equals CONFIG_TYPE_MAX_LENGTH. This limit and ConfigTypeMaxLength
-                // must change together, since a UI bounding input by the property would otherwise
-                // disagree with the setter.
-                _configType = FpLib.ValidateString(value, 0, 50, false, "ConfigType");
+                _configType = FpLib.ValidateString(value, 0, CONFIG_TYPE_MAX_LENGTH, false, "ConfigType");
                 OnPropertyChanged("ConfigType");
             }
         }
-        public int ConfigTypeMaxLength { get { return 50; } }
+        public int ConfigTypeMaxLength { get { return CONFIG_TYPE_MAX_LENGTH; } }
 
         [DataMember]
         public string ConfigDataDescription {
@@ -146,34 +143,31 @@ namespace Priveno.Net.Fp {
         public string ServerName {
             get { return _serverName; }
             set {
-                // ServerName, DatabaseName and SystemName repeat the literal 50 of their
-                // *_MAX_LENGTH constants and their MaxLength properties, so change each limit in
-                // all three places.
-                _serverName = FpLib.ValidateString(value, 0, 50, false, "ServerName");
+                _serverName = FpLib.ValidateString(value, 0, SERVER_NAME_MAX_LENGTH, false, "ServerName");
                 OnPropertyChanged("ServerName");
             }
         }
-        public int ServerNameMaxLength { get { return 50; } }
+        public int ServerNameMaxLength { get { return SERVER_NAME_MAX_LENGTH; } }
 
         [DataMember]
         public string DatabaseName {
             get { return _databaseName; }
             set {
-                _databaseName = FpLib.ValidateString(value, 0, 50, false, "DatabaseName");
+                _databaseName = FpLib.ValidateString(value, 0, DATABASE_NAME_MAX_LENGTH, false, "DatabaseName");
                 OnPropertyChanged("DatabaseName");
             }
         }
-        public int DatabaseNameMaxLength { get { return 50; } }
+        public int DatabaseNameMaxLength { get { return DATABASE_NAME_MAX_LENGTH; } }
 
         [DataMember]
         public string SystemName {
             get { return _systemName; }
             set {
-                _systemName = FpLib.ValidateString(value, 0, 50, false, "SystemName");
+                _systemName = FpLib.ValidateString(value, 0, SYSTEM_NAME_MAX_LENGTH, false, "SystemName");
                 OnPropertyChanged("SystemName");
             }
         }
-        public int SystemNameMaxLength { get { return 50; } }
+        public int SystemNameMaxLength { get { return SYSTEM_NAME_MAX_LENGTH; } }
 
         [DataMember]
         public int SystemId {

@@ -28,7 +28,7 @@ namespace Priveno.Net.Fp
         private string _defaultSubPrompt = "";
         private string _defaultTextValue = "";
         private string _defaultCode = "";
-        private int _maxLength = 50;
+        private int _maxLength = MAX_LENGTH_DEFAULT;
         private double _defaultValue;
         private bool _isUserProperty;
         private IFpFieldTypeDef _fieldTypeDef;
