@@ -1291,12 +1291,12 @@ namespace Priveno.Net.Fp.Exporter.ConnectorBase
                             WriteLog(ex.Message, EntryType.Exception, GetType().Name + ".ExportForm.AddressAdding(" + strType + ")", frm.FormId);
                         }
 
-                        // The send is waited for before the state file is written. Emailer reports
+                        // The mail is sent before the state file is written. Emailer reports
                         // a failed send as an exception event, which is thrown here, so no state
                         // file is written and a retry sends again.
                         string sendError = null;
                         _msg.EmailEventMessage += (sender, e) => { if (e.IsException) sendError = e.GetDetails(); };
-                        Task.Run(() => _msg.SendMailAsync()).GetAwaiter().GetResult();
+                        _msg.SendMail();
                         if (sendError != null) throw new Exception(sendError);
                         CreateStateFile(DecimalToString(frm.FormId), strFolder);
                     }

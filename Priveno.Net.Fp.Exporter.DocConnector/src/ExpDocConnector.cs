@@ -1059,12 +1059,12 @@ namespace Priveno.Net.Fp.Exporter.DocConnector
                             WriteLog(ex.Message, EntryType.Error, GetType().Name + ".ExportForm.BCCAddress", frm.FormId);
                         }
 
-                        // The send is waited for before the state file and "Email sent" are
+                        // The mail is sent before the state file and "Email sent" are
                         // written. Emailer reports a failed send as an exception event, which is
                         // thrown here, so the catch below records it and a retry sends again.
                         string sendError = null;
                         _msg.EmailEventMessage += (sender, e) => { if (e.IsException) sendError = e.GetDetails(); };
-                        Task.Run(() => _msg.SendMailAsync()).GetAwaiter().GetResult();
+                        _msg.SendMail();
                         if (sendError != null) throw new Exception(sendError);
                         CreateStateFile(DecimalToString(frm.FormId), strFolder);
                         // A retry skips sending when the state data contains this text, matched
