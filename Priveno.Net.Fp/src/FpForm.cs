@@ -97,13 +97,14 @@ namespace Priveno.Net.Fp
 
         public FpForm(decimal formId, decimal parentFormId, IFpDateTimeProvider dateTimeProvider, IFpCryptoCompClientProvider cryptoCompProvider, IFpFormDef formDef,
             FormState formState, string deviceId, string userId, string user, string userEmail, IFpDateTime migUtcDateTime, double targetLatitude, double targetLongitude,
-            string targetAddress) : this(formId, parentFormId, dateTimeProvider, cryptoCompProvider, formDef, formState, deviceId, userId, user, userEmail, migUtcDateTime)
+            string targetAddress) : this(formId, parentFormId, dateTimeProvider, cryptoCompProvider, formDef, FormState.NotCompleted, deviceId, userId, user, userEmail, migUtcDateTime)
         {
-            // These writes run after the chained constructor's ChangeState, so they throw if
-            // formState locked the form. The coordinates here use the current culture.
-            SetProp(FormPropertyWriteable.TargetLatitudeWgs84, targetLatitude.ToString());
-            SetProp(FormPropertyWriteable.TargetLongitudeWgs84, targetLongitude.ToString());
+            // The target is written before the change to formState, because a locking formState
+            // makes every later SetProp throw. The coordinates use the invariant culture.
+            SetProp(FormPropertyWriteable.TargetLatitudeWgs84, targetLatitude.ToString(CultureInfo.InvariantCulture));
+            SetProp(FormPropertyWriteable.TargetLongitudeWgs84, targetLongitude.ToString(CultureInfo.InvariantCulture));
             SetProp(FormPropertyWriteable.TargetAddress, targetAddress);
+            ChangeState(formState, "", migUtcDateTime);
         }
 
         [Obsolete("Deprecated, please use overload which includes locationAccuracyM to supply accuracy in metres.")]
@@ -1126,7 +1127,7 @@ namespace Priveno.Net.Fp
                     foreach (KeyValuePair<string, IFpRetrievedField> item in ((FpRetrieveResult)searchResponse.ResponseContent).RetrievedFields)
                     {
                         IFpRetrievedField retrievedField = item.Value;
-                        IFpField field = MatchField(retrievedField.LocalFieldName, 0);
+                        IFpField field = MatchField(retrievedField.LocalFieldName, sectionId);
 
                         if (field != null)
                         {
@@ -2305,7 +2306,7 @@ namespace Priveno.Net.Fp
             int sectionId = field.FieldDef.SectionId;
 
             int fieldNumber = _filteredFields.IndexOf(field);
-            for (int i = fieldNumber; i < _filteredFields.Count - 1; i++)
+            for (int i = fieldNumber; i < _filteredFields.Count; i++)
             {
                 if (_filteredFields[i].FieldDef.SectionId != sectionId)
                 {
@@ -2433,7 +2434,7 @@ namespace Priveno.Net.Fp
                                 }
                                 // Created as Accepted, which leaves it unlocked so AutoPopulate
                                 // below can fill it.
-                                var destSubForm = new FpForm(newSubformId, parentFormId, _dateTimeProvider, _cryptoCompProvider, subForm.FormDef, FormState.Accepted, GetProp(FormProperty.Device), GetProp(FormProperty.User), GetProp(FormProperty.UserId), GetProp(FormProperty.UserEmail), null);
+                                var destSubForm = new FpForm(newSubformId, parentFormId, _dateTimeProvider, _cryptoCompProvider, subForm.FormDef, FormState.Accepted, GetProp(FormProperty.Device), GetProp(FormProperty.UserId), GetProp(FormProperty.User), GetProp(FormProperty.UserEmail), null);
                                 destSubForm.AutoPopulate(subForm);
                                 destSubForm.MakeTitle();
                                 destField.SubForms.Add(destSubForm);

@@ -891,17 +891,19 @@ namespace Priveno.Net.Fp
         }
 
         /// <summary>
-        /// Checks only against the public key carried in the signature itself; it does not check
-        /// that key against the authority signature.
+        /// Checks against the public key carried in the signature, and that key, bound to the
+        /// signer and device, against this profile's authority public key.
         /// </summary>
         public bool VerifyText(string text, IFpRsaSignature rsaSignature)
         {
-            return _cryptoComp.RsaVerifySignature(text, rsaSignature.PublicKey, rsaSignature.Signature);
+            return _cryptoComp.RsaVerifySignature(text, rsaSignature.PublicKey, rsaSignature.Signature)
+                && _cryptoComp.RsaVerifyPublicKey(rsaSignature.PublicKey, _authorityPublicKey, rsaSignature.AuthoritySignature, rsaSignature.UserName, rsaSignature.Device);
         }
 
         public bool VerifyData(byte[] data, IFpRsaSignature rsaSignature)
         {
-            return _cryptoComp.RsaVerifySignature(data, rsaSignature.PublicKey, rsaSignature.Signature);
+            return _cryptoComp.RsaVerifySignature(data, rsaSignature.PublicKey, rsaSignature.Signature)
+                && _cryptoComp.RsaVerifyPublicKey(rsaSignature.PublicKey, _authorityPublicKey, rsaSignature.AuthoritySignature, rsaSignature.UserName, rsaSignature.Device);
         }
 
         /// <summary>

@@ -691,12 +691,14 @@ namespace Priveno.Net.Fp
 
         public bool VerifyText(string text, IFpRsaSignature rsaSignature)
         {
-            return _cryptoComp.RsaVerifySignature(text, rsaSignature.PublicKey, rsaSignature.Signature);
+            return _cryptoComp.RsaVerifySignature(text, rsaSignature.PublicKey, rsaSignature.Signature)
+                && _cryptoComp.RsaVerifyPublicKey(rsaSignature.PublicKey, _authorityPublicKey, rsaSignature.AuthoritySignature, rsaSignature.UserName, rsaSignature.Device);
         }
 
         public bool VerifyData(byte[] data, IFpRsaSignature rsaSignature)
         {
-            return _cryptoComp.RsaVerifySignature(data, rsaSignature.PublicKey, rsaSignature.Signature);
+            return _cryptoComp.RsaVerifySignature(data, rsaSignature.PublicKey, rsaSignature.Signature)
+                && _cryptoComp.RsaVerifyPublicKey(rsaSignature.PublicKey, _authorityPublicKey, rsaSignature.AuthoritySignature, rsaSignature.UserName, rsaSignature.Device);
         }
 
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace Priveno.Net.Fp.Tests
@@ -49,18 +51,52 @@ namespace Priveno.Net.Fp.Tests
         [Fact]
         public void WhatTheServerSealsTheClientMadeFromItsProfileReadsBack()
         {
-            var cc = new FpCryptoComp256();
-            var dtp = new FpDateTimeProvider();
-            var server = new FpUserServer(dtp, cc, "secret".StringToByte(), "device-0001".StringToByte()) { LoginName = "user" };
+            var server = new FpUserServer(Dtp, Cc, "secret".StringToByte(), "device-0001".StringToByte()) { LoginName = "user" };
             server.AddSymmetricKey();
             string sealedList = server.EncryptObjectToString(new List<string> { "one", "two" });
 
-            byte[] profile = server.MakeEncryptedUserClient(false);
-            string json = cc.DecompressString(cc.DecryptBytes(profile, cc.MakeUserProfileKey("user", "secret".StringToByte(), "device-0001".StringToByte(), 1000)));
-            var client = json.Deserialize<FpUserClient>();
-            client.PostDeserializeInitialize(dtp, cc, "secret".StringToByte(), "device-0001".StringToByte());
+            Assert.Equal(new[] { "one", "two" }, ClientOf(server).DecryptStringToObject<List<string>>(sealedList));
+        }
 
-            Assert.Equal(new[] { "one", "two" }, client.DecryptStringToObject<List<string>>(sealedList));
+        [Fact]
+        public void SignatureHoldsOnlyWhenTheAuthoritySignedItsKeyForTheSignerAndDevice()
+        {
+            byte[] authority = Cc.RsaCreateKeyPairAsBytes();
+            byte[] device = Cc.RsaCreateKeyPairAsBytes();
+            var server = new FpUserServer(Dtp, Cc, "secret".StringToByte(), "device-0001".StringToByte())
+            {
+                LoginName = "user", DeviceId = "device-0001", AuthorityPublicKeyId = "authority", AuthorityPublicKey = Cc.RsaGetPublicKeyFromBytes(authority),
+                AuthoritySignature = Cc.RsaSignPublicKey(Cc.RsaGetPublicKeyFromBytes(device), authority, "user", "device-0001")
+            };
+            server.SetKeyPair(device);
+            server.AddSymmetricKey();
+            FpUserClient client = ClientOf(server);
+            IFpRsaSignature signature = client.SignText("report");
+
+            Assert.True(client.VerifyText("report", signature));
+            Assert.True(server.VerifyData("report".StringToByte(), client.SignData("report".StringToByte())));
+            Assert.False(client.VerifyText("altered", signature));
+            byte[] own = Cc.RsaCreateKeyPairAsBytes();
+            byte[] ownPublic = Cc.RsaGetPublicKeyFromBytes(own);
+#pragma warning disable CS0618 // Type or member is obsolete
+            var selfMade = new FpRsaSignature("user", "device-0001", Dtp.GetUtcNow(), Cc.RsaSignData("report", own), ownPublic,
+                Cc.RsaSignPublicKey(ownPublic, own, "user", "device-0001"), ownPublic, "own");
+#pragma warning restore CS0618 // Type or member is obsolete
+            Assert.False(client.VerifyText("report", selfMade));
+            Assert.False(server.VerifyText("report", selfMade));
+        }
+
+        private static readonly FpCryptoComp256 Cc = new FpCryptoComp256();
+
+        private static readonly FpDateTimeProvider Dtp = new FpDateTimeProvider();
+
+        private static FpUserClient ClientOf(FpUserServer server)
+        {
+            byte[] profile = server.MakeEncryptedUserClient(false);
+            string json = Cc.DecompressString(Cc.DecryptBytes(profile, Cc.MakeUserProfileKey("user", "secret".StringToByte(), "device-0001".StringToByte(), 1000)));
+            var client = json.Deserialize<FpUserClient>();
+            client.PostDeserializeInitialize(Dtp, Cc, "secret".StringToByte(), "device-0001".StringToByte());
+            return client;
         }
     }
 
@@ -131,6 +167,81 @@ namespace Priveno.Net.Fp.Tests
             Assert.Equal(form.FormId, back.FormId);
             Assert.Equal(new[] { "Ada Lovelace", "London" }, back.Fields.Select(f => f.TextValue).ToArray());
             Assert.Equal(FormState.Completed, back.FormState);
+        }
+
+        [Fact]
+        public void SubFormClonedIntoAFormTakesThatFormsUserAndUserId()
+        {
+            ApiNewTaskDetails calls = new ApiNewTaskDetails { TaskName = "Call", TaskDescription = "A call", Fields = new List<ApiField> { new ApiField { DictName = "Call.Caller", FieldName = "Caller", Text = "Ada" } } };
+            ApiNewTaskDetails visit = new ApiNewTaskDetails { TaskName = "Visit", TaskDescription = "A visit", Fields = new List<ApiField> { new ApiField { Type = "SubForm", DictName = "Visit.Calls", FieldName = "Calls", SubTask = calls } } };
+            IFpForm source = new FpFormBuilder().CreateSimpleForm(visit, FpIdServer.GetDecimalId(1), FormState.Completed, "author", "Author Name", "author@example.org", Dtp, Cc, "device", 0, 0, 0);
+            var clone = new FpForm(FpIdServer.GetDecimalId(1), 0, Dtp, Cc, source.FormDef, FormState.NotCompleted, "device", "clerk", "Clerk Name", "clerk@example.org", null);
+
+            clone.AutoPopulate(source);
+
+            IFpForm subForm = clone.Fields.Single().SubForms.Single();
+            Assert.Equal("clerk", subForm.GetFormProperty(FormProperty.UserId));
+            Assert.Equal("Clerk Name", subForm.GetFormProperty(FormProperty.User));
+        }
+
+        [Fact]
+        public void NextSectionMoveReachesASectionStartingAtTheLastField()
+        {
+            FpForm form = SectionedForm();
+
+            Assert.Equal("Person.Name", form.GoToField(MoveType.First).FieldDef.DataDef.DefName);
+            Assert.Equal(2, form.GoToField(MoveType.NextSec)?.FieldDef.SectionId);
+        }
+
+        [Fact]
+        public void RetrieveResultWithASectionIdFillsTheFieldOfThatSection()
+        {
+            FpForm form = SectionedForm();
+            var retrieved = new FpRetrieveResult { RetrievedFields = new Dictionary<string, IFpRetrievedField> { { "Name", new FpRetrievedField { LocalFieldName = "Name", RawValue = "Grace" } } } };
+
+            form.AutoPopulate(new FpSearchResponse { ResponseType = SearchResponseType.RetrieveResult, ResponseContent = retrieved }, 2, 0);
+
+            Assert.Equal(new[] { "", "", "Grace" }, form.Fields.Select(f => f.TextValue ?? "").ToArray());
+        }
+
+        [Fact]
+        public void FormWithATargetCanBeMadeLockedAndKeepsItsCoordinatesInvariant()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var form = new FpForm(FpIdServer.GetDecimalId(1), 0, Dtp, Cc, SectionedForm().FormDef, FormState.Locked, "device", "clerk", "Clerk Name", "clerk@example.org", null, 51.5, -0.25, "1 High Street");
+
+                Assert.True(form.IsLocked);
+                Assert.Equal("51.5", form.GetFormProperty(FormProperty.TargetLatitudeWgs84));
+                Assert.Equal("1 High Street", form.GetFormProperty(FormProperty.TargetAddress));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        private static readonly FpCryptoCompClient256 Cc = new FpCryptoCompClient256();
+
+        private static readonly FpDateTimeProvider Dtp = new FpDateTimeProvider();
+
+        /// <summary>
+        /// Name and Town in section 1, and a second Name that starts section 2 as the last field.
+        /// </summary>
+        private static FpForm SectionedForm()
+        {
+            var task = new ApiNewTaskDetails { TaskName = "Visit", TaskDescription = "A visit", Fields = new List<ApiField>
+            {
+                new ApiField { DictName = "Person.Name", FieldName = "Name" },
+                new ApiField { DictName = "Person.Town", FieldName = "Town" },
+                new ApiField { DictName = "Contact.Name", FieldName = "Name" }
+            } };
+            IFpFormDef def = new FpFormBuilder().CreateSimpleForm(task, FpIdServer.GetDecimalId(1), FormState.NotCompleted, "clerk", "Clerk Name", "", Dtp, Cc, "device", 0, 0, 0).FormDef;
+            def.FieldDefs.Last().SectionId = 2;
+            def.Sections.Add(new FpSectionDef(2, "Contact"));
+            return new FpForm(FpIdServer.GetDecimalId(1), 0, Dtp, Cc, def, FormState.NotCompleted, "device", "clerk", "Clerk Name", "", null);
         }
 
         [Fact]
