@@ -200,19 +200,19 @@ namespace Priveno.Net.Fp
         }
 
         /// <summary>
-        /// Calls itself with the same arguments, so any call recurses until the stack overflows.
+        /// Hands on to the export resources, so it needs them from Initialize like WriteLog.
         /// </summary>
         protected string SerializeObject(object objectToSerialize, bool compress, bool encrypt)
         {
-            return SerializeObject(objectToSerialize, compress, encrypt);
+            return _baseExportResources.SerializeObject(objectToSerialize, compress, encrypt);
         }
 
         /// <summary>
-        /// Calls itself in the same way as SerializeObject and never returns.
+        /// Hands on to the export resources in the same way as SerializeObject.
         /// </summary>
         protected object DeserializeToObject(string serialized, bool decompress, bool decrypt)
         {
-            return DeserializeToObject(serialized, decompress, decrypt);
+            return _baseExportResources.DeserializeToObject(serialized, decompress, decrypt);
         }
     }
 }

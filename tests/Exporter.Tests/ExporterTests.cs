@@ -154,12 +154,31 @@ namespace Exporter.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(_run.Big.Folder("demo"), "media", "0000000000000000000000000042.jpg")), resources.GetMediaBytes("0000000000000000000000000042.jpg", "M"));
             Assert.Null(resources.GetMediaBytes("0000000000000000000000000043.jpg", "M"));
 
-            string sealedText = resources.SerializeObject(new Dictionary<string, string> { { "Town", "London" } }, true, true);
-            Assert.Equal("London", ((JObject)resources.DeserializeToObject(sealedText, true, true))["Town"].ToString());
+            var connector = new SerialisingConnector();
+            connector.Initialize(null, null, null, resources);
+            string sealedText = connector.Seal(new Dictionary<string, string> { { "Town", "London" } });
+            Assert.Equal("London", ((JObject)connector.Open(sealedText))["Town"].ToString());
             Assert.Null(resources.DeserializeToObject(sealedText, true, false));
 
             resources.WriteLog(new LogEventArgs { LogText = "from a connector", EntryType = EntryType.Event });
             Assert.Contains(log, l => l.EndsWith("from a connector"));
+        }
+
+        /// <summary>
+        /// A connector that seals and opens objects through the connector base, as a connector's
+        /// export would.
+        /// </summary>
+        private class SerialisingConnector : FpExportConnectorBase
+        {
+            public override Guid ConnectorId => Guid.Empty;
+            public override string ConnectorName => "Serialising";
+            public override string ConnectorDescription => "";
+            public override bool CanAddMappingsAtDesignTime => false;
+            public override IFpExportItem ExportItemAsync(IFpExportItem exportItem, object exportAssignment, IFpExportForm form) => exportItem;
+            public override List<IFpExportSettingTemplate> GetRequiredSettings() => null;
+            public override List<IFpExportMappingTemplate> GetRequiredMappings() => null;
+            public string Seal(object value) => SerializeObject(value, true, true);
+            public object Open(string text) => DeserializeToObject(text, true, true);
         }
     }
 }
