@@ -312,10 +312,10 @@ namespace Priveno.Net.Fp.Exporter.DocBookendConnector
             {
                 _msg = new Emailer();
                 _msg.EmailEventMessage += new EventHandler<EmailEventArgs>(EmailMailEventMessage);
-                // Email is attempted only when the server, user name and password are all set.
-                // Otherwise the method returns "OK" without sending, so missing SMTP settings do
-                // not fail the export.
-                if (!String.IsNullOrEmpty(_smtpServerAddress) && !String.IsNullOrEmpty(_smtpUserName) && !String.IsNullOrEmpty(_smtpPassword))
+                // Email is attempted only when the server is set, and the user name and password
+                // too unless AllowNullMailCredentials is on. Otherwise the method returns "OK"
+                // without sending, so missing SMTP settings do not fail the export.
+                if (!String.IsNullOrEmpty(_smtpServerAddress) && (_allowNullCreds || (!String.IsNullOrEmpty(_smtpUserName) && !String.IsNullOrEmpty(_smtpPassword))))
                 {
                     //Email init
                     _msg.Initialize(_smtpServerAddress, _smtpPort, _smtpEnableSsl, _smtpUserName, _smtpPassword,
